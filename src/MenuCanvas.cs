@@ -341,7 +341,7 @@ namespace Zalmera
         /// <param name="wasDropped"></param>
         /// <param name="Offset"></param>
         /// <param name="background"></param>
-        public void AddItemToLayout(GameObject obj, MenuLayout.LayoutType layoutType, bool wasDropped, float Offset, Transform background)
+        public void AddItemToLayout(GameObject obj, MenuLayout.LayoutType layoutType, bool wasDropped, float Offset, Transform background = null)
         {
             // Items already listed or locked are not added. obj must carry a MenuLockItem, or
             // GetComponent returns null and the IsLocked read throws.

@@ -8,7 +8,7 @@ public class Particle : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Zalmera.Help.FillComponent<SpriteRenderer> (gameObject, ref ren);
+		Help.FillComponent<SpriteRenderer> (gameObject, ref ren);
 	}
 
 	/// <summary>

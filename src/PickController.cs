@@ -29,6 +29,15 @@ namespace Zalmera
         public Action<Container> OnWasAccepted; 
         public Action<Container> OnWasRemoved;
 
+        /// <summary>
+        /// Sorting orders kept for special cases. FirstBelowError is the highest order Unity
+        /// accepts, so such a sprite draws above every other in its layer.
+        /// </summary>
+        public static class DefaultSortingLayers
+        {
+            public const int FirstBelowError = 32767;
+        }
+
         public bool IsCharacter = false;
         public bool disableMove = false;
         public bool SortingOrderOnStart = false;

@@ -54,14 +54,14 @@ namespace Zalmera
             LocalSaveSlot = new Save();
             {
                 Set(LocalSaveSlot, SaveKeys.KEY_HEARTS, GameManager.Instance.HeartsCollected);
-                Set(LocalSaveSlot, SaveKeys.KEY_UNLOCKED_ITEMS, Utils.ConvertIntListToString(GameManager.Instance.UnlockedItemsID));
+                Set(LocalSaveSlot, SaveKeys.KEY_UNLOCKED_ITEMS, Utilities.ConvertIntListToString(GameManager.Instance.UnlockedItemsID));
                 Set(LocalSaveSlot, SaveKeys.KEY_STARS, GameManager.Instance.StarsColected);
                 Set(LocalSaveSlot, SaveKeys.KEY_IAP, GameManager.Instance.IAPCollected);
                 Set(LocalSaveSlot, SaveKeys.KEY_DAY, GameManager.Instance.CurrentDay);
                 Set(LocalSaveSlot, SaveKeys.KEY_LASTDAY, GameManager.Instance.LastDay);
                 Set(LocalSaveSlot, SaveKeys.KEY_LASTRECV, GameManager.Instance.LastRecivied);
             }
-            string data = Utils.Serialize(LocalSaveSlot);
+            string data = Utilities.SerializeObject(LocalSaveSlot);
             // SetString is not followed by PlayerPrefs.Save, so the write relies on Unity flushing
             // it later.
             PlayerPrefs.SetString(KEY_SAVE, data);
@@ -69,7 +69,7 @@ namespace Zalmera
 
         public void LoadGame()
         {
-            Save save = Utils.Deserialize<Save>(PlayerPrefs.GetString(KEY_SAVE));
+            Save save = Utilities.DeserializeObject<Save>(PlayerPrefs.GetString(KEY_SAVE));
             {
                 GameManager.Instance.HeartsCollected = GetInt(save, SaveKeys.KEY_HEARTS, 0);
                 GameManager.Instance.StarsColected = GetInt(save, SaveKeys.KEY_STARS, 0);
@@ -79,7 +79,7 @@ namespace Zalmera
                 GameManager.Instance.LastRecivied = GetInt(save, SaveKeys.KEY_LASTRECV, 0);
 
                 // An empty string is the default when no list was saved.
-                GameManager.Instance.UnlockedItemsID = Utils.ConvertStringToIntList(GetString(save, SaveKeys.KEY_UNLOCKED_ITEMS, string.Empty));
+                GameManager.Instance.UnlockedItemsID = Utilities.ConvertStringToIntList(GetString(save, SaveKeys.KEY_UNLOCKED_ITEMS, string.Empty));
             }
         }
 

@@ -16,7 +16,7 @@ namespace Zalmera
         /// </summary>
         public enum Type : byte
         {
-            Lobby, CakeShop, Ceremony, Flowerstore, Party, WeddingStore, MainMenu
+            Lobby, CakeShop, Ceremony, Flowerstore, Party, WeddingStore, MainMenu, Fridge
         }
 
         public Type currentScene;

@@ -170,6 +170,18 @@ namespace Zalmera
             }
         }
 
+        public static string ConvertIntListToString(List<int> list)
+        {
+            return string.Join(",", list.Select(i => i.ToString()).ToArray());
+        }
+
+        public static List<int> ConvertStringToIntList(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+                return new List<int>();
+            return SplitStringComma(text).Select(int.Parse).ToList();
+        }
+
         public static bool IsInRange(float val, float minLimit, float maxLimit)
         {
             // Both bounds are excluded, so val equal to minLimit or maxLimit returns false.

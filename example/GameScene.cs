@@ -1,0 +1,212 @@
+// The host's part: what the game's Unity scene would hold, built in code. Nothing here is game
+// logic; it only creates the objects, sets their inspector fields and wires the buttons.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Zalmera;
+using UScene = Zalmera.Scene;
+
+public static class GameScene
+{
+    public static GameObject Make(string name, Transform parent, Vector3 position, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        if (parent != null) go.transform.SetParent(parent, false);
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    public static GameObject MakeUI(string name, Transform parent, Vector2 position, Vector2 size, params Type[] components)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        foreach (var t in components) go.AddComponent(t);
+        go.transform.SetParent(parent, false);
+        var rt = (RectTransform)go.transform;
+        rt.sizeDelta = size;
+        rt.anchoredPosition = position;
+        return go;
+    }
+
+    public static Sprite Sprite(string name, float width = 1, float height = 1) =>
+        UnityEngine.Sprite.Create(new Texture2D((int)(width * 100), (int)(height * 100)) { name = name }, new Rect(0, 0, width * 100, height * 100), new Vector2(0.5f, 0.5f), 100);
+
+    static AudioClip Clip(string name) => Resources.Load<AudioClip>(name);
+
+    /// <summary>A pickable prop as the scene holds one: sprite, colliders, L_PICK layer.</summary>
+    public static PickController Prop(string name, Transform parent, Vector3 position, params TagName[] targets)
+    {
+        var go = Make(name, parent, position);
+        go.layer = LayerMask.NameToLayer("L_PICK");
+        var sr = go.AddComponent<SpriteRenderer>();
+        sr.sprite = Sprite(name);
+        sr.sortingLayerName = "S_PICK";
+        var pc = go.AddComponent<PickController>();
+        pc.MainSprite = sr;
+        foreach (var t in targets) pc.targetContainers.Add(new PickController.TargetContainer { tagName = t });
+        return pc;
+    }
+
+    public static Container Container(string name, Transform parent, Vector3 position, TagName tag, Vector2 size)
+    {
+        var go = Make(name, parent, position);
+        var c = go.AddComponent<Container>();
+        c.tag = tag;
+        go.GetComponent<BoxCollider2D>().size = size;
+        go.GetComponent<BoxCollider2D>().isTrigger = true;
+        return c;
+    }
+
+    static UScene Location(UScene.Type type, float left, float right, string music, Transform root)
+    {
+        var l = Make(type + " Left", root, new Vector3(left, 7.68f, 0)).transform;
+        var r = Make(type + " Right", root, new Vector3(right, 7.68f, 0)).transform;
+        var n = Make(type + " Navigator", root, new Vector3((left + right) / 2, 7.68f, 0)).transform;
+        return new UScene { currentScene = type, Left = l, Right = r, Navigator = n, sceneClip = Clip(music) };
+    }
+
+    static Elevator.Door Door(string name, Transform parent, Vector3 pos)
+    {
+        var d = new Elevator.Door { dist = 1 };
+        d.left = Make(name + " Left", parent, pos + Vector3.left * 0.5f).transform;
+        d.right = Make(name + " Right", parent, pos + Vector3.right * 0.5f).transform;
+        d.box = Make(name + " Box", parent, pos).AddComponent<BoxCollider2D>();
+        d.ren = d.box.gameObject.AddComponent<SpriteRenderer>();
+        d.ren.sprite = Sprite(name);
+        return d;
+    }
+
+    /// <summary>The scene: managers, the camera with MainMenu (x -31 to -9) and the Lobby (x 0 to
+    /// 40), the EventSystem, MenuCanvas, Giftbar with BubbleManager, a go-to-scene button, a prop,
+    /// a container that takes it, a floor and a heart spot.</summary>
+    public static void Build()
+    {
+        var gm = Make("GameManager", null, Vector3.zero).AddComponent<GameManager>();
+        gm.audioStartMusic = Clip("start music");
+        gm.solid_dynamic = Sprite("solid_dynamic");
+        gm.mat = new Material();
+        Make("SoundManager", null, Vector3.zero, typeof(SoundManager));
+        Make("InputManager", null, Vector3.zero, typeof(InputManager));
+        Make("SaveManager", null, Vector3.zero, typeof(SaveManager));
+        Make("GoogleAnalytics", null, Vector3.zero, typeof(GoogleAnalyticsV4));
+        Make("ParseController", null, Vector3.zero, typeof(ParseController));
+        Make("InterstitialController", null, Vector3.zero, typeof(InterstitialController)).GetComponent<InterstitialController>().image = "interstitial_1";
+        Make("AppstoreHandler", null, Vector3.zero, typeof(AppstoreHandler));
+        Make("EventSystem", null, Vector3.zero, typeof(EventSystem));
+
+        var world = Make("World", null, Vector3.zero).transform;
+        var camGo = Make("Main Camera", null, new Vector3(0, 7.68f, -10));
+        camGo.tag = "MainCamera";
+        var cam = camGo.AddComponent<Camera>();
+        cam.orthographicSize = 7.68f;
+        camGo.AddComponent<Camera2D>();
+        var sm = camGo.AddComponent<ScreenManager>();
+        sm.SelectedScene = UScene.Type.MainMenu;
+        sm.Scenes = new[]
+        {
+            Location(UScene.Type.MainMenu, -31, -9, "menu music", world),
+            Location(UScene.Type.Lobby, 0, 40, "lobby music", world),
+        };
+
+        // The floor of the Lobby: props freeze on it and sort by it.
+        var floor = Make("Floor", world, new Vector3(20, 2, 0), typeof(BoxCollider2D));
+        floor.layer = LayerMask.NameToLayer("L_FREEZE");
+        floor.GetComponent<BoxCollider2D>().size = new Vector2(40, 4);
+        floor.tag = "Collider";
+
+        // The elevator the go-to-scene buttons ask about.
+        var elevator = Make("Elevator", world, new Vector3(36, 4, 0)).AddComponent<Elevator>();
+        elevator.downDoor = Door("DownDoor", elevator.transform, new Vector3(0, 0, 0));
+        elevator.upDoor = Door("UpDoor", elevator.transform, new Vector3(0, 6, 0));
+
+        // A go-to-scene button on the main menu that leads to the Lobby.
+        var go = Prop("ButtonLobby", world, new Vector3(-20, 6, 0));
+        go.gameObject.AddComponent<ButtonGoToScene>().GoToScene = UScene.Type.Lobby;
+        // And one in the Lobby back to the main menu.
+        var back = Prop("ButtonMainMenu", world, new Vector3(12, 12, 0));
+        back.gameObject.AddComponent<ButtonGoToScene>().GoToScene = UScene.Type.MainMenu;
+
+        // A prop and a container that takes it.
+        Prop("Cup", world, new Vector3(16, 5, 0), TagName.Decoration);
+        var shelf = Container("Shelf", world, new Vector3(22, 6, 0), TagName.Decoration, new Vector2(2, 2));
+        shelf.goToAnchorX = true;
+        shelf.goToAnchorY = true;
+
+        // A heart spot.
+        var heart = Prop("Heart", world, new Vector3(26, 8, 0));
+        heart.gameObject.AddComponent<HeartItem>();
+
+        BuildUI(cam);
+    }
+
+    static void BuildUI(Camera cam)
+    {
+        var canvasGo = new GameObject("MenuCanvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
+        var canvas = canvasGo.transform;
+
+        // Stars counter.
+        var stars = MakeUI("Stars", canvas, new Vector2(-560, 420), new Vector2(120, 60), typeof(Animator));
+        var starsImage = MakeUI("StarsImage", stars.transform, Vector2.zero, new Vector2(50, 50), typeof(Image)).GetComponent<Image>();
+        var starsText = MakeUI("StarsText", stars.transform, new Vector2(50, 0), new Vector2(60, 50), typeof(Text)).GetComponent<Text>();
+
+        // Layouts.
+        var layouts = new List<MenuLayout>();
+        var buttons = MakeUI("MenuButtons", canvas, new Vector2(0, -440), new Vector2(1280, 80));
+        var types = new[] { MenuLayout.LayoutType.CharactersLayout, MenuLayout.LayoutType.ClothesLayout, MenuLayout.LayoutType.GamesLayout };
+        var buttonTypes = new[] { MenuButton.ButtonType.Characters, MenuButton.ButtonType.Clothes, MenuButton.ButtonType.Games };
+        for (int i = 0; i < 3; i++)
+        {
+            var button = MakeUI(buttonTypes[i] + "Button", buttons.transform, new Vector2(-200 + 200 * i, 0), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
+            button.GetComponent<MenuButton>().buttonType = buttonTypes[i];
+            var lay = MakeUI(types[i].ToString(), canvas, new Vector2(0, -240), new Vector2(1280, 240), typeof(Image), typeof(ScrollRect));
+            var scroll = MakeUI("Scroll", lay.transform, Vector2.zero, new Vector2(1280, 0), typeof(MenuLayoutScroll));
+            var items = MakeUI("Items", scroll.transform, Vector2.zero, new Vector2(1280, 200));
+            var ml = lay.AddComponent<MenuLayout>();
+            ml.layoutType = types[i];
+            ml.ButtonRect = (RectTransform)button.transform;
+            ml.ItemsTransform = items.transform;
+            lay.GetComponent<ScrollRect>().content = (RectTransform)scroll.transform;
+            layouts.Add(ml);
+        }
+        var home = MakeUI("HomeButton", canvas, new Vector2(560, 420), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
+        home.GetComponent<MenuButton>().buttonType = MenuButton.ButtonType.GoHome;
+        var reset = MakeUI("ResetButton", canvas, new Vector2(560, 320), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
+        reset.GetComponent<MenuButton>().buttonType = MenuButton.ButtonType.Reset;
+
+        var screenshot = Make("ScreenshotCamera", null, new Vector3(-100, -100, -10), typeof(Camera));
+        screenshot.GetComponent<Camera>().orthographicSize = 2;
+        screenshot.SetActive(false);
+
+        var mc = canvasGo.AddComponent<MenuCanvas>();
+        mc.StarsAmmount = starsText;
+        mc.StarsImage = starsImage;
+        mc.ScreenshotCamera = screenshot.GetComponent<Camera>();
+        mc.menuHeight = 2.4f;
+
+        // Games layout filler.
+        var iconPrefab = Engine.AsPrefab(MakeUI("GameIcon", null, Vector2.zero, new Vector2(140, 140), typeof(Image), typeof(UIButtonIconCrossPromo)));
+        var filler = canvasGo.AddComponent<AddToLayoutExample>();
+        filler.prefab = iconPrefab;
+        filler.itemsContainer = layouts[2].ItemsTransform;
+        filler.menuScroll = layouts[2].ItemsTransform.parent.GetComponent<MenuLayoutScroll>();
+
+        // Gift bar with its seven hearts and the bubbles.
+        var bar = MakeUI("Giftbar", canvas, new Vector2(600, 0), new Vector2(120, 600), typeof(Animator));
+        var barButton = MakeUI("GiftButton", bar.transform, new Vector2(0, 250), new Vector2(100, 100), typeof(Image), typeof(Button));
+        var hearts = MakeUI("Hearts", bar.transform, Vector2.zero, new Vector2(100, 400));
+        for (int i = 0; i < 7; i++)
+            MakeUI("Heart" + i, hearts.transform, new Vector2(0, -180 + 60 * i), new Vector2(50, 50), typeof(Image));
+        var bubblesGo = MakeUI("Bubbles", canvas, Vector2.zero, new Vector2(600, 300));
+        var bubbles = bubblesGo.AddComponent<BubbleManager>();
+        bubbles.obj_one = MakeUI("BubbleOne", bubblesGo.transform, new Vector2(-200, 0), new Vector2(150, 150), typeof(Image));
+        bubbles.obj_two = MakeUI("BubbleTwo", bubblesGo.transform, new Vector2(0, 0), new Vector2(150, 150), typeof(Image));
+        bubbles.obj_three = MakeUI("BubbleThree", bubblesGo.transform, new Vector2(200, 0), new Vector2(150, 150), typeof(Image));
+        var gb = bar.AddComponent<Giftbar>();
+        gb.img = barButton.GetComponent<Image>();
+        gb.bubbles = bubbles;
+        gb.heartsTransform = hearts.transform;
+        gb.Distance = 100;
+        barButton.GetComponent<Button>().onClick.AddPersistentListener(gb, "Pressed");
+    }
+}

@@ -1,0 +1,105 @@
+// Stand-in for Unity's UI module: graphics keep their values (nothing is drawn), Button invokes
+// onClick when clicked through the EventSystem, CanvasScaler scales the canvas to the screen.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public bool overrideSorting;
+        public float scaleFactor = 1;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class CanvasScaler : MonoBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public ScaleMode uiScaleMode;
+        public Vector2 referenceResolution = new Vector2(800, 600);
+        public float matchWidthOrHeight;
+
+        void Update()
+        {
+            if (uiScaleMode != ScaleMode.ScaleWithScreenSize || transform.parent != null) return;
+            // Unity's logarithmic blend of the width and height ratios.
+            float w = (float)Math.Log2(Screen.width / referenceResolution.x), h = (float)Math.Log2(Screen.height / referenceResolution.y);
+            float s = Mathf.Pow(2, Mathf.Lerp(w, h, matchWidthOrHeight));
+            transform.localScale = new Vector3(s, s, s);
+        }
+    }
+
+    public abstract class Graphic : MonoBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public RectTransform rectTransform => transform as RectTransform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        public void SetNativeSize() { }
+        public void CrossFadeAlpha(float a, float d, bool i) { color.a = a; }
+    }
+
+    public class Image : Graphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite;
+        public Sprite overrideSprite { get => sprite; set => sprite = value; }
+        public Type type;
+        public float fillAmount = 1;
+        public bool preserveAspect;
+    }
+
+    public class RawImage : Graphic
+    {
+        public Texture texture;
+        public Rect uvRect = new Rect(0, 0, 1, 1);
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+        public Graphic targetGraphic;
+        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (interactable && isActiveAndEnabled) onClick.Invoke();
+        }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        public RectTransform content;
+        public RectTransform viewport;
+        public bool horizontal = true, vertical = true;
+        public float scrollSensitivity = 1;
+        public Vector2 velocity;
+        public float horizontalNormalizedPosition { get; set; }
+        public float verticalNormalizedPosition { get; set; }
+        public void StopMovement() { velocity = Vector2.zero; }
+    }
+
+    public class LayoutElement : MonoBehaviour { public float preferredWidth, preferredHeight; }
+    public class Mask : MonoBehaviour { }
+}

@@ -1,0 +1,88 @@
+// The host's part for the tests: a fresh player, objects with components, the mouse, frames,
+// and the game's log.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Zalmera;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Host
+{
+    public static readonly List<string> Log = new List<string>();
+
+    /// <summary>A fresh player: no objects, empty prefs, the game's registries cleared.</summary>
+    public static void Fresh()
+    {
+        Engine.Reset();
+        SceneManager.ClearRegistry();
+        PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zalmera-test-" + Guid.NewGuid() + ".txt");
+        UnityEngine.Random.InitState(7);
+        Log.Clear();
+        Debug.Sink = Log.Add;
+        EventsManager.Instance = new EventsManager();
+        ButtonGoToScene.buttons.Clear();
+        SnapToSupport.supports.Clear();
+        Decoration.renderers.Clear();
+        RibbonPlace.ribbons.Clear();
+        GiftPlace.Places.Clear();
+        HeartItem.hearts.Clear();
+        MenuLockItem.lockedItems.Clear();
+        MenuCanvas.bonusHeight = 0;
+        MenuLayout.LayoutDragged = false;
+        AndroidJavaObject.InstalledPackages.Clear();
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+    }
+
+    public static GameObject Make(string name, params Type[] components) => new GameObject(name, components);
+
+    public static GameObject Make(string name, Transform parent, Vector3 position, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        go.transform.position = position;
+        return go;
+    }
+
+    public static T Add<T>(this GameObject go) where T : Component => go.AddComponent<T>();
+
+    public static Sprite Sprite(string name, float width = 1, float height = 1) =>
+        UnityEngine.Sprite.Create(new Texture2D((int)(width * 100), (int)(height * 100)) { name = name }, new Rect(0, 0, width * 100, height * 100), new Vector2(0.5f, 0.5f), 100);
+
+    /// <summary>The managers a scene holds and a main camera at (0, 7.68) showing 20 by 15 units.</summary>
+    public static Camera Managers()
+    {
+        var gm = Make("GameManager").Add<GameManager>();
+        gm.allLockedItems = new List<MenuLockItem>();
+        gm.allLocks = new List<GameObject>();
+        Make("SoundManager").Add<SoundManager>();
+        Make("InputManager").Add<InputManager>();
+        Make("SaveManager").Add<SaveManager>();
+        var camGo = Make("Main Camera");
+        camGo.tag = "MainCamera";
+        var cam = camGo.Add<Camera>();
+        cam.orthographicSize = 7.68f;
+        camGo.transform.position = new Vector3(0, 7.68f, -10);
+        camGo.Add<Camera2D>();
+        return cam;
+    }
+
+    public static void Frames(int n = 1) { for (int i = 0; i < n; i++) Engine.Step(); }
+    public static void Wait(float seconds) => Engine.Run(seconds);
+
+    /// <summary>Screen pixel of a world point under the main camera.</summary>
+    public static Vector2 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+    public static void Press(Vector3 world) { Input.SetMouse(Screen(world), true); Frames(); }
+    public static void Move(Vector3 world, int frames = 1) { Input.SetMouse(Screen(world), true); Frames(frames); }
+    public static void Release() { Input.SetMouse(Input.mousePosition, false); Frames(); }
+    public static void PressScreen(Vector2 pixel) { Input.SetMouse(pixel, true); Frames(); }
+    public static void ReleaseScreen(Vector2 pixel) { Input.SetMouse(pixel, false); Frames(); }
+
+    /// <summary>A UI click at a screen pixel through the EventSystem.</summary>
+    public static void Click(Vector2 pixel) { PressScreen(pixel); ReleaseScreen(pixel); }
+
+    public static int Count(string line) => Log.Count(l => l == line);
+}
