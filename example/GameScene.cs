@@ -133,6 +133,11 @@ public static class GameScene
         shelf.goToAnchorX = true;
         shelf.goToAnchorY = true;
 
+        // A locked item, bought with three stars.
+        var hat = Prop("LockedHat", world, new Vector3(30, 5, 0)).gameObject.AddComponent<MenuLockItem>();
+        hat.IsLocked = true;
+        hat.Price = 3;
+
         // A heart spot.
         var heart = Prop("Heart", world, new Vector3(26, 8, 0));
         heart.gameObject.AddComponent<HeartItem>();

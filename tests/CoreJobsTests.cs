@@ -99,12 +99,14 @@ public class CoreJobsTests
         StartGame();
         GameManager.Instance.HeartsCollected = 3;
         HeartItem.hearts.Add(null);
+        GameObject.Find("LockedHat").GetComponent<MenuLockItem>().SetLockState(false);
         var oldManager = GameManager.Instance;
         Host.Click(new Vector2(1200, 800));
         Host.Frames(2);
         Assert.NotSame(oldManager, GameManager.Instance);
         Assert.Equal(0, GameManager.Instance.HeartsCollected);
         Assert.Single(HeartItem.hearts);
+        Assert.True(GameObject.Find("LockedHat").GetComponent<MenuLockItem>().IsLocked);
         Assert.Equal(1, Host.Count("♪ Remake House v4"));
         Assert.True(GameManager.Instance.WasReseted);
         Host.Wait(0.3f);
@@ -142,10 +144,12 @@ public class CoreJobsTests
         Host.Frames();
         Assert.Contains("Analytics: session start", Host.Log);
         Assert.Contains("Analytics: screen MainMenu", Host.Log);
-        var lockedItem = MenuLockItem.lockedItems.FirstOrDefault();
+        var hat = GameObject.Find("LockedHat").GetComponent<MenuLockItem>();
+        Assert.True(hat.IsLocked);
         Host.Wait(1.1f);
         Assert.Contains("♪ menu music", Host.Log);
-        Assert.All(GameManager.Instance.allLockedItems, i => Assert.False(i.IsLocked));
+        Assert.False(hat.IsLocked);
+        Assert.Equal(1, PlayerPrefs.GetInt("LockedHat"));
 
         // Start music stops on leaving the main menu and is not started again.
         TapWorld(new Vector3(-20, 6, 0));
