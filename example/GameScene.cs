@@ -157,22 +157,26 @@ public static class GameScene
 
         // Layouts.
         var layouts = new List<MenuLayout>();
-        var buttons = MakeUI("MenuButtons", canvas, new Vector2(0, -440), new Vector2(1280, 80));
         var types = new[] { MenuLayout.LayoutType.CharactersLayout, MenuLayout.LayoutType.ClothesLayout, MenuLayout.LayoutType.GamesLayout };
         var buttonTypes = new[] { MenuButton.ButtonType.Characters, MenuButton.ButtonType.Clothes, MenuButton.ButtonType.Games };
         for (int i = 0; i < 3; i++)
         {
-            var button = MakeUI(buttonTypes[i] + "Button", buttons.transform, new Vector2(-200 + 200 * i, 0), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
-            button.GetComponent<MenuButton>().buttonType = buttonTypes[i];
             var lay = MakeUI(types[i].ToString(), canvas, new Vector2(0, -240), new Vector2(1280, 240), typeof(Image), typeof(ScrollRect));
             var scroll = MakeUI("Scroll", lay.transform, Vector2.zero, new Vector2(1280, 0), typeof(MenuLayoutScroll));
             var items = MakeUI("Items", scroll.transform, Vector2.zero, new Vector2(1280, 200));
             var ml = lay.AddComponent<MenuLayout>();
             ml.layoutType = types[i];
-            ml.ButtonRect = (RectTransform)button.transform;
             ml.ItemsTransform = items.transform;
             lay.GetComponent<ScrollRect>().content = (RectTransform)scroll.transform;
             layouts.Add(ml);
+        }
+        // The menu bar draws above the layouts.
+        var buttons = MakeUI("MenuButtons", canvas, new Vector2(0, -440), new Vector2(1280, 80));
+        for (int i = 0; i < 3; i++)
+        {
+            var button = MakeUI(buttonTypes[i] + "Button", buttons.transform, new Vector2(-200 + 200 * i, 0), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
+            button.GetComponent<MenuButton>().buttonType = buttonTypes[i];
+            layouts[i].ButtonRect = (RectTransform)button.transform;
         }
         var home = MakeUI("HomeButton", canvas, new Vector2(560, 420), new Vector2(80, 80), typeof(Image), typeof(MenuButton));
         home.GetComponent<MenuButton>().buttonType = MenuButton.ButtonType.GoHome;
@@ -188,6 +192,7 @@ public static class GameScene
         mc.StarsImage = starsImage;
         mc.ScreenshotCamera = screenshot.GetComponent<Camera>();
         mc.menuHeight = 2.4f;
+        mc.SwapSpeed = 2;
 
         // Games layout filler.
         var iconPrefab = Engine.AsPrefab(MakeUI("GameIcon", null, Vector2.zero, new Vector2(140, 140), typeof(Image), typeof(UIButtonIconCrossPromo)));
