@@ -140,7 +140,8 @@ public static class GameScene
 
         // A heart spot.
         var heart = Prop("Heart", world, new Vector3(26, 8, 0));
-        heart.gameObject.AddComponent<HeartItem>();
+        var heartItem = heart.gameObject.AddComponent<HeartItem>();
+        heart.gameObject.AddComponent<Clicked>().onClick.AddPersistentListener(heartItem, "StarGo");
 
         BuildUI(cam);
     }
@@ -212,6 +213,14 @@ public static class GameScene
         bubbles.obj_one = MakeUI("BubbleOne", bubblesGo.transform, new Vector2(-200, 0), new Vector2(150, 150), typeof(Image));
         bubbles.obj_two = MakeUI("BubbleTwo", bubblesGo.transform, new Vector2(0, 0), new Vector2(150, 150), typeof(Image));
         bubbles.obj_three = MakeUI("BubbleThree", bubblesGo.transform, new Vector2(200, 0), new Vector2(150, 150), typeof(Image));
+        // The prizes: two flowers and a star.
+        foreach (var (name, id) in new[] { ("FlowerRed", 101), ("FlowerBlue", 102), ("StarPrize", 103) })
+        {
+            var prize = Engine.AsPrefab(Make(name, null, Vector3.zero, typeof(SpriteRenderer)));
+            prize.GetComponent<SpriteRenderer>().sprite = Sprite(name);
+            if (name == "StarPrize") prize.AddComponent<StarItem>();
+            bubbles.objects.Add(new BubbleManager.Pair { obj = prize, id = id });
+        }
         var gb = bar.AddComponent<Giftbar>();
         gb.img = barButton.GetComponent<Image>();
         gb.bubbles = bubbles;
