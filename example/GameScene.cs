@@ -221,6 +221,21 @@ public static class GameScene
             if (name == "StarPrize") prize.AddComponent<StarItem>();
             bubbles.objects.Add(new BubbleManager.Pair { obj = prize, id = id });
         }
+        // The parental gate: a sum with three answers.
+        var gate = MakeUI("MaturityTest", canvas, Vector2.zero, new Vector2(600, 400), typeof(Image));
+        var test = gate.AddComponent<MaturityTest>();
+        test.Formula = MakeUI("Formula", gate.transform, new Vector2(0, 100), new Vector2(300, 80), typeof(Text)).GetComponent<Text>();
+        var answers = new[] { "A", "B", "C" };
+        for (int i = 0; i < 3; i++)
+        {
+            var answer = MakeUI("Answer" + answers[i], gate.transform, new Vector2(-150 + 150 * i, -80), new Vector2(100, 100), typeof(Image), typeof(Button));
+            var text = answer.AddComponent<Text>();
+            text.raycastTarget = false;
+            answer.GetComponent<Button>().onClick.AddPersistentListener(test, "Chose" + answers[i]);
+            if (i == 0) test.text_A = text; else if (i == 1) test.text_B = text; else test.text_C = text;
+        }
+        Make("ParentalControl", null, Vector3.zero, typeof(ParentalControl));
+
         var gb = bar.AddComponent<Giftbar>();
         gb.img = barButton.GetComponent<Image>();
         gb.bubbles = bubbles;
