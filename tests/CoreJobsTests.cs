@@ -7,13 +7,6 @@ using Scene = Zalmera.Scene;
 
 public class CoreJobsTests
 {
-    static void StartGame()
-    {
-        Host.Fresh();
-        SceneManager.Register("Game", GameScene.Build);
-        SceneManager.Load(0);
-        Host.Wait(0.2f);
-    }
 
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
     static void TapWorld(Vector3 world) { Host.PressScreen(Pixel(world)); Host.ReleaseScreen(Pixel(world)); }
@@ -46,7 +39,7 @@ public class CoreJobsTests
     [Fact]
     public void J02_TravelByTapAndByHoldingAnObjectOverTheButton()
     {
-        StartGame();
+        Host.StartGame();
         Assert.Equal(-20f, Cam.position.x, 2);
         Assert.False(MenuCanvas.Instance.MenuIsActive);
         TapWorld(new Vector3(-20, 6, 0));
@@ -70,7 +63,7 @@ public class CoreJobsTests
     [Fact]
     public void J03_SwipeScrollsInsideTheBoundsWithInertiaAndIsKeptForTheNextVisit()
     {
-        StartGame();
+        Host.StartGame();
         TapWorld(new Vector3(-20, 6, 0));
         Host.PressScreen(new Vector2(640, 900));
         for (int i = 1; i <= 4; i++) Host.PressScreen(new Vector2(640 + 25 * i, 900));
@@ -96,7 +89,7 @@ public class CoreJobsTests
     [Fact]
     public void J06_ResetButtonClearsProgressPlaysTheRemakeSoundAndReloads()
     {
-        StartGame();
+        Host.StartGame();
         GameManager.Instance.HeartsCollected = 3;
         HeartItem.hearts.Add(null);
         GameObject.Find("LockedHat").GetComponent<MenuLockItem>().SetLockState(false);
@@ -117,7 +110,7 @@ public class CoreJobsTests
     [Fact]
     public void J07_BackgroundLoadsForItsLocationAndIsDroppedElsewhere()
     {
-        StartGame();
+        Host.StartGame();
         var bg = new GameObject("LobbyBackground");
         bg.AddComponent<SpriteRenderer>();
         var loader = bg.AddComponent<LoadBackgoundAtRunTime>();

@@ -6,13 +6,6 @@ using Zalmera;
 
 public class CoreTests
 {
-    static void StartGame()
-    {
-        Host.Fresh();
-        SceneManager.Register("Game", GameScene.Build);
-        SceneManager.Load(0);
-        Host.Wait(0.2f);
-    }
 
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
@@ -21,7 +14,7 @@ public class CoreTests
     [Fact]
     public void J04_DragAndDropIntoContainer_TapSnapsBack_FreeDropFalls()
     {
-        StartGame();
+        Host.StartGame();
         TapWorld(new Vector3(-20, 6, 0));
         var cup = GameObject.Find("Cup").GetComponent<PickController>();
         var shelf = GameObject.Find("Shelf");
@@ -54,7 +47,7 @@ public class CoreTests
     [Fact]
     public void J05_ProgressSavedIsLoadedAtNextStart()
     {
-        StartGame();
+        Host.StartGame();
         var file = PlayerPrefs.FilePath;
         GameManager.Instance.IAPCollected = 4;
         GameManager.Instance.CurrentDay = 3;

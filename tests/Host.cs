@@ -36,6 +36,15 @@ public static class Host
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
+    /// <summary>A fresh player that loads the example's game scene.</summary>
+    public static void StartGame()
+    {
+        Fresh();
+        SceneManager.Register("Game", GameScene.Build);
+        SceneManager.Load(0);
+        Wait(0.2f);
+    }
+
     public static GameObject Make(string name, params Type[] components) => new GameObject(name, components);
 
     public static GameObject Make(string name, Transform parent, Vector3 position, params Type[] components)

@@ -10,10 +10,7 @@ public class MenuTests
 
     static void StartInLobby()
     {
-        Host.Fresh();
-        SceneManager.Register("Game", GameScene.Build);
-        SceneManager.Load(0);
-        Host.Wait(0.2f);
+        Host.StartGame();
         var p = Camera.main.WorldToScreenPoint(new Vector3(-20, 6, 0));
         Host.PressScreen(p);
         Host.ReleaseScreen(p);

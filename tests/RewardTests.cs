@@ -10,10 +10,7 @@ public class RewardTests
 {
     static void StartInLobby()
     {
-        Host.Fresh();
-        SceneManager.Register("Game", GameScene.Build);
-        SceneManager.Load(0);
-        Host.Wait(0.2f);
+        Host.StartGame();
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
     }
 
