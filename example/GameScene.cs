@@ -32,6 +32,8 @@ public static class GameScene
     public static Sprite Sprite(string name, float width = 1, float height = 1) =>
         UnityEngine.Sprite.Create(new Texture2D((int)(width * 100), (int)(height * 100)) { name = name }, new Rect(0, 0, width * 100, height * 100), new Vector2(0.5f, 0.5f), 100);
 
+    static GiftPlace redFlowerPlace;
+
     static AudioClip Clip(string name) => Resources.Load<AudioClip>(name);
 
     /// <summary>A pickable prop as the scene holds one: sprite, colliders, L_PICK layer.</summary>
@@ -107,6 +109,7 @@ public static class GameScene
         {
             Location(UScene.Type.MainMenu, -31, -9, "menu music", world),
             Location(UScene.Type.Lobby, 0, 40, "lobby music", world),
+            Location(UScene.Type.Flowerstore, 50, 80, "flowerstore music", world),
         };
 
         // The floor of the Lobby: props freeze on it and sort by it.
@@ -137,6 +140,10 @@ public static class GameScene
         var hat = Prop("LockedHat", world, new Vector3(30, 5, 0)).gameObject.AddComponent<MenuLockItem>();
         hat.IsLocked = true;
         hat.Price = 3;
+
+        // The shelf place where a won red flower shows.
+        redFlowerPlace = Make("RedFlowerPlace", world, new Vector3(60, 6, 0), typeof(SpriteRenderer)).AddComponent<GiftPlace>();
+        redFlowerPlace.GetComponent<SpriteRenderer>().sprite = Sprite("RedFlowerPlace");
 
         // A heart spot.
         var heart = Prop("Heart", world, new Vector3(26, 8, 0));
@@ -220,6 +227,7 @@ public static class GameScene
             prize.GetComponent<SpriteRenderer>().sprite = Sprite(name);
             if (name == "StarPrize") prize.AddComponent<StarItem>();
             bubbles.objects.Add(new BubbleManager.Pair { obj = prize, id = id });
+            if (name == "FlowerRed") redFlowerPlace.ob = prize;
         }
         // The parental gate: a sum with three answers.
         var gate = MakeUI("MaturityTest", canvas, Vector2.zero, new Vector2(600, 400), typeof(Image));
@@ -236,6 +244,14 @@ public static class GameScene
         }
         Make("ParentalControl", null, Vector3.zero, typeof(ParentalControl));
 
+        bubbles.Particles = Engine.AsPrefab(Make("Particles", null, Vector3.zero, typeof(ParticleSystem)));
+        var bubbleObjects = new[] { bubbles.obj_one, bubbles.obj_two, bubbles.obj_three };
+        for (int i = 0; i < 3; i++)
+        {
+            bubbleObjects[i].AddComponent<Button>().onClick.AddPersistentListener(bubbles, "Click", i + 1);
+            var choose = MakeUI("Choose", bubbleObjects[i].transform, new Vector2(0, -110), new Vector2(100, 50), typeof(Image), typeof(Button));
+            choose.GetComponent<Button>().onClick.AddPersistentListener(bubbles, "Chose", i + 1);
+        }
         var gb = bar.AddComponent<Giftbar>();
         gb.img = barButton.GetComponent<Image>();
         gb.bubbles = bubbles;

@@ -96,6 +96,7 @@ namespace Zalmera
 
         public void Pressed()
         {
+            EventsManager.Instance.TriggerClickGiftBox();
             // A press toggles the bar whether or not the gift is ready.
             if (IsMoving == false)
             {

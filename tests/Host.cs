@@ -37,10 +37,10 @@ public static class Host
     }
 
     /// <summary>A fresh player that loads the example's game scene.</summary>
-    public static void StartGame()
+    public static void StartGame(Action extra = null)
     {
         Fresh();
-        SceneManager.Register("Game", GameScene.Build);
+        SceneManager.Register("Game", () => { GameScene.Build(); extra?.Invoke(); });
         SceneManager.Load(0);
         Wait(0.2f);
     }

@@ -10,10 +10,7 @@ public class PanelTests
 {
     static void StartInLobby(System.Action extra)
     {
-        Host.Fresh();
-        SceneManager.Register("Game", () => { GameScene.Build(); extra(); });
-        SceneManager.Load(0);
-        Host.Wait(0.2f);
+        Host.StartGame(extra);
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
     }
 
