@@ -156,6 +156,9 @@ public static class GameScene
     static void BuildUI(Camera cam)
     {
         var canvasGo = new GameObject("MenuCanvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
+        canvasGo.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceCamera;
+        canvasGo.GetComponent<Canvas>().worldCamera = cam;
+        canvasGo.layer = LayerMask.NameToLayer("UI");
         var canvas = canvasGo.transform;
 
         // Stars counter.

@@ -48,9 +48,7 @@ public class CrossPromoTests
         Host.Click(new Vector2(840, 40));
         Host.Wait(0.7f);
         var items = MenuCanvas.Instance.GetLayout(MenuLayout.LayoutType.GamesLayout).ItemsTransform;
-        var r = new Vector3[4];
-        ((RectTransform)items.GetChild(0)).GetWorldCorners(r);
-        return (r[0] + r[2]) / 2;
+        return Host.Center(items.GetChild(0));
     }
 
     [Fact]
@@ -87,9 +85,7 @@ public class CrossPromoTests
                 int result = sum.Split('+').Sum(x => int.Parse(x.Trim()));
                 var texts = new[] { test.text_A, test.text_B, test.text_C };
                 var pick = texts.First(t => (int.Parse(t.text) == result) == right || (!right && texts.All(x => int.Parse(x.text) == result)));
-                var corners = new Vector3[4];
-                ((RectTransform)pick.transform).GetWorldCorners(corners);
-                Host.Click((corners[0] + corners[2]) / 2);
+                Host.Click(Host.Center(pick.transform));
                 Assert.Contains("Parental control passed: " + (int.Parse(pick.text) == result), Host.Log);
                 Assert.Equal(int.Parse(pick.text) == result, Host.Log.Any(l => l.StartsWith("OpenURL")));
             }

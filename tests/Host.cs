@@ -93,5 +93,17 @@ public static class Host
     /// <summary>A UI click at a screen pixel through the EventSystem.</summary>
     public static void Click(Vector2 pixel) { PressScreen(pixel); ReleaseScreen(pixel); }
 
+    /// <summary>Screen pixel at the centre of a UI rectangle.</summary>
+    public static Vector2 Center(Transform t)
+    {
+        var c = new Vector3[4];
+        ((RectTransform)t).GetWorldCorners(c);
+        var mid = (c[0] + c[2]) / 2;
+        var root = t;
+        while (root.parent is RectTransform) root = root.parent;
+        var canvas = root.GetComponent<Canvas>();
+        return canvas != null && canvas.renderMode == RenderMode.ScreenSpaceCamera ? (Vector2)canvas.worldCamera.WorldToScreenPoint(mid) : (Vector2)mid;
+    }
+
     public static int Count(string line) => Log.Count(l => l == line);
 }

@@ -14,13 +14,6 @@ public class PanelTests
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
     }
 
-    static Vector2 Center(Transform t)
-    {
-        var c = new Vector3[4];
-        ((RectTransform)t).GetWorldCorners(c);
-        return (c[0] + c[2]) / 2;
-    }
-
     [Fact]
     public void J16_BuyThisOpensTheSumQuestionAndNothingIsBought()
     {
@@ -45,7 +38,7 @@ public class PanelTests
         Assert.Equal(Vector3.one, test.transform.localScale);
         int result = test.Formula.text.TrimEnd(' ', '=').Split('+').Sum(x => int.Parse(x.Trim()));
         var right = new[] { test.text_A, test.text_B, test.text_C }.First(t => int.Parse(t.text) == result);
-        Host.Click(Center(right.transform));
+        Host.Click(Host.Center(right.transform));
         Assert.True(reported);
         Assert.True(hat.GetComponent<MenuLockItem>().IsLocked);
     }

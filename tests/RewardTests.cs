@@ -73,13 +73,6 @@ public class RewardTests
 
 public class GiftTests
 {
-    static Vector2 Center(Transform t)
-    {
-        var c = new Vector3[4];
-        ((RectTransform)t).GetWorldCorners(c);
-        return (c[0] + c[2]) / 2;
-    }
-
     static Transform Canvas => GameObject.Find("MenuCanvas").transform;
 
     [Fact]
@@ -92,16 +85,16 @@ public class GiftTests
         Assert.Contains("♪ Win Gift Effect", Host.Log);
         Assert.Equal("GiftBarBoxAnimation", Giftbar.Instance.GetComponent<Animator>().CurrentState);
 
-        Host.Click(Center(Giftbar.Instance.img.transform));
+        Host.Click(Host.Center(Giftbar.Instance.img.transform));
         Assert.Equal(Scene.Type.Flowerstore, ScreenManager.Instance.SelectedScene);
         var bubbles = BubbleManager.Instance;
         Assert.True(bubbles.gameObject.activeSelf);
 
-        Host.Click(Center(bubbles.obj_one.transform));
+        Host.Click(Host.Center(bubbles.obj_one.transform));
         Assert.Contains("♪ Open Fish Tank Prize 1", Host.Log);
         var prize = bubbles.obj_one.transform.Cast<Transform>().First(t => t.name.EndsWith("(Clone)"));
         var pair = bubbles.objects.First(o => prize.name == o.obj.name + "(Clone)");
-        Host.Click(Center(bubbles.obj_one.transform.Find("Choose")));
+        Host.Click(Host.Center(bubbles.obj_one.transform.Find("Choose")));
         Assert.False(bubbles.gameObject.activeSelf);
         Assert.Equal(0, GameManager.Instance.HeartsCollected);
         Assert.Contains(pair.id, GameManager.Instance.UnlockedItemsID);
@@ -213,7 +206,7 @@ public class GiftTests
         Assert.True(Host.Count("♪ Win Gift Effect") > wins);
         Assert.Equal(6, GameManager.Instance.HeartsCollected);
         GameManager.Instance.HeartsCollected = 7;
-        Host.Click(Center(Giftbar.Instance.img.transform));
+        Host.Click(Host.Center(Giftbar.Instance.img.transform));
         Assert.All(slots, s => Assert.False(s.activeSelf));
     }
 }

@@ -2,6 +2,7 @@
 // hierarchy, and UI rectangles from anchors, pivot, size and position.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -24,7 +25,7 @@ namespace UnityEngine
 
         public virtual Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
-        public Vector3 localScale { get => localScl; set => localScl = value; }
+        public virtual Vector3 localScale { get => localScl; set => localScl = value; }
         public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
@@ -38,7 +39,7 @@ namespace UnityEngine
             get => parentT == null ? localRot : parentT.rotation * localRot;
             set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 lossyScale => parentT == null ? localScl : Vector3.Scale(parentT.lossyScale, localScl);
+        public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -97,7 +98,7 @@ namespace UnityEngine
             {
                 position = pos; rotation = rot;
                 var ps = p == null ? Vector3.one : p.lossyScale;
-                localScl = new Vector3(ps.x == 0 ? 0 : scl.x / ps.x, ps.y == 0 ? 0 : scl.y / ps.y, ps.z == 0 ? 0 : scl.z / ps.z);
+                localScale = new Vector3(ps.x == 0 ? 0 : scl.x / ps.x, ps.y == 0 ? 0 : scl.y / ps.y, ps.z == 0 ? 0 : scl.z / ps.z);
             }
         }
 
@@ -129,14 +130,21 @@ namespace UnityEngine
 
         RectTransform ParentRect => parentT as RectTransform;
 
+        /// <summary>The root canvas: its rectangle covers the screen.</summary>
+        internal Canvas RootCanvas => ParentRect == null ? GetComponent<Canvas>() : null;
+
+        public override Vector3 localScale
+        {
+            get { var c = RootCanvas; if (c == null) return base.localScale; float s = c.RootScale; return new Vector3(s, s, s); }
+            set => base.localScale = value;
+        }
+
         Rect ParentLocalRect
         {
             get
             {
                 var p = ParentRect;
                 if (p != null) return p.rect;
-                var c = GetComponent<Canvas>();
-                if (c != null) return new Rect(-Screen.width / 2f, -Screen.height / 2f, Screen.width, Screen.height);
                 return new Rect(0, 0, 0, 0);
             }
         }
@@ -155,7 +163,8 @@ namespace UnityEngine
         {
             get
             {
-                if (parentT == null && GetComponent<Canvas>() != null) return new Vector3(Screen.width / 2f, Screen.height / 2f, z);
+                var canvas = RootCanvas;
+                if (canvas != null) return parentT == null ? canvas.RootPosition : parentT.InverseTransformPoint(canvas.RootPosition);
                 var p = AnchorReference + anchoredPosition;
                 return new Vector3(p.x, p.y, z);
             }
@@ -174,9 +183,10 @@ namespace UnityEngine
             {
                 var pr = ParentLocalRect;
                 var size = new Vector2(pr.width * (anchorMax.x - anchorMin.x) + sizeDelta.x, pr.height * (anchorMax.y - anchorMin.y) + sizeDelta.y);
-                if (parentT == null && GetComponent<Canvas>() != null)
+                var canvas = RootCanvas;
+                if (canvas != null)
                 {
-                    float s = localScale.x == 0 ? 1 : localScale.x;
+                    float s = canvas.scaleFactor;
                     size = new Vector2(Screen.width / s, Screen.height / s);
                 }
                 return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
@@ -218,7 +228,10 @@ namespace UnityEngine
             {
                 var c = new Vector3[4];
                 GetWorldCorners(c);
-                var b = Bounds.FromPoints(c);
+                var root = this as Transform;
+                while (root.parent is RectTransform) root = root.parent;
+                var cam = root.GetComponent<Canvas>()?.RenderCamera;
+                var b = Bounds.FromPoints(cam == null ? c : c.Select(p => cam.WorldToScreenPoint(p)));
                 return new Rect(b.min.x, b.min.y, b.size.x, b.size.y);
             }
         }
@@ -228,7 +241,7 @@ namespace UnityEngine
     {
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            localPoint = rect.InverseTransformPoint(screenPoint);
+            localPoint = rect.InverseTransformPoint(cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(screenPoint));
             return true;
         }
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => rect.ScreenRect.Contains(screenPoint);

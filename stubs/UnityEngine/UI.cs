@@ -15,7 +15,42 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
         public bool overrideSorting;
-        public float scaleFactor = 1;
+        public float planeDistance = 100;
+
+        /// <summary>Pixels of the screen per canvas unit, from the CanvasScaler.</summary>
+        public float scaleFactor
+        {
+            get
+            {
+                var scaler = GetComponent<UI.CanvasScaler>();
+                if (scaler == null || scaler.uiScaleMode != UI.CanvasScaler.ScaleMode.ScaleWithScreenSize) return 1;
+                // Unity's logarithmic blend of the width and height ratios.
+                float w = (float)Math.Log2(Screen.width / scaler.referenceResolution.x), h = (float)Math.Log2(Screen.height / scaler.referenceResolution.y);
+                return Mathf.Pow(2, Mathf.Lerp(w, h, scaler.matchWidthOrHeight));
+            }
+        }
+
+        internal Camera RenderCamera => renderMode == RenderMode.ScreenSpaceCamera ? worldCamera : null;
+
+        /// <summary>The root canvas rectangle's place: on the screen in pixels, or in front of
+        /// its camera in world units.</summary>
+        internal Vector3 RootPosition
+        {
+            get
+            {
+                var cam = RenderCamera;
+                if (cam == null) return new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+                return cam.transform.position + cam.transform.forward * planeDistance;
+            }
+        }
+        internal float RootScale
+        {
+            get
+            {
+                var cam = RenderCamera;
+                return cam == null ? scaleFactor : 2 * cam.orthographicSize / Screen.height * scaleFactor;
+            }
+        }
     }
 }
 
@@ -27,15 +62,6 @@ namespace UnityEngine.UI
         public ScaleMode uiScaleMode;
         public Vector2 referenceResolution = new Vector2(800, 600);
         public float matchWidthOrHeight;
-
-        void Update()
-        {
-            if (uiScaleMode != ScaleMode.ScaleWithScreenSize || transform.parent != null) return;
-            // Unity's logarithmic blend of the width and height ratios.
-            float w = (float)Math.Log2(Screen.width / referenceResolution.x), h = (float)Math.Log2(Screen.height / referenceResolution.y);
-            float s = Mathf.Pow(2, Mathf.Lerp(w, h, matchWidthOrHeight));
-            transform.localScale = new Vector3(s, s, s);
-        }
     }
 
     public abstract class Graphic : MonoBehaviour
