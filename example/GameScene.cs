@@ -34,6 +34,58 @@ public static class GameScene
 
     static GiftPlace redFlowerPlace;
 
+    // The worn-item containers' tags: the scene stores tags as numbers, and these have no name in
+    // the scripts' TagName.
+    public const TagName HatTag = (TagName)12, GlassesTag = (TagName)13, NeckTag = (TagName)14, OutfitTag = (TagName)15, AccessoriesTag = (TagName)16;
+
+    /// <summary>A character as the scene holds one: body sprite as child 0, its eight
+    /// containers, Clothing on the outfit container, a lock item and a visibility preview.</summary>
+    public static CharController Character(string name, CharController.CharacterType type, Transform parent, Vector3 position, Transform menuPosition)
+    {
+        var go = Make(name, parent, position);
+        go.layer = LayerMask.NameToLayer("L_PICK");
+        var body = Make(name + " Body", go.transform, Vector3.zero, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        body.sprite = Sprite(name + " standing", 2, 4);
+        body.sortingLayerName = "S_PICK";
+        var pc = go.AddComponent<PickController>();
+        pc.IsCharacter = true;
+        pc.MainSprite = body;
+        go.GetComponent<BoxCollider2D>().size = new Vector2(2, 4);
+        go.GetComponent<PolygonCollider2D>().points = new[] { new Vector2(-1, -2), new Vector2(1, -2), new Vector2(1, 2), new Vector2(-1, 2) };
+        pc.targetContainers.Add(new PickController.TargetContainer { tagName = TagName.SittingArea });
+        pc.targetContainers.Add(new PickController.TargetContainer { tagName = TagName.SleepingArea });
+        pc.targetContainers.Add(new PickController.TargetContainer { tagName = TagName.CharHandL });
+        pc.targetContainers.Add(new PickController.TargetContainer { tagName = TagName.CharHandR });
+        go.AddComponent<MenuLockItem>();
+        var cc = go.AddComponent<CharController>();
+        cc.CharType = type;
+        cc.Standing = body.sprite;
+        cc.Sitting = Sprite(name + " sitting", 2, 3);
+        cc.Sleeping = Sprite(name + " sleeping", 4, 2);
+        cc.menuPosition = menuPosition;
+        CharController.CharContainer Slot(string slot, TagName tag, Vector3 at, Vector3 sit, Vector3 sleep)
+        {
+            var c = Container(name + " " + slot, go.transform, at, tag, new Vector2(0.6f, 0.6f));
+            c.goToAnchorX = c.goToAnchorY = true;
+            return new CharController.CharContainer { container = c, sitOffset = sit, sleepOffset = sleep };
+        }
+        cc.LeftHand = Slot("LeftHand", TagName.CharHandL, new Vector3(-1.2f, 0, 0), new Vector3(-1.2f, -0.5f, 0), new Vector3(-0.5f, 1, 0));
+        cc.RightHand = Slot("RightHand", TagName.CharHandR, new Vector3(1.2f, 0, 0), new Vector3(1.2f, -0.5f, 0), new Vector3(0.5f, 1, 0));
+        cc.Glasess = Slot("Glasses", GlassesTag, new Vector3(0, 1.5f, 0), new Vector3(0, 1, 0), new Vector3(1.5f, 0, 0));
+        cc.Hat = Slot("Hat", HatTag, new Vector3(0, 2, 0), new Vector3(0, 1.5f, 0), new Vector3(2, 0, 0));
+        cc.Mouth = Slot("Mouth", TagName.CharMouth, new Vector3(0, 1.2f, 0), new Vector3(0, 0.7f, 0), new Vector3(1.2f, 0, 0));
+        cc.Neck = Slot("Neck", NeckTag, new Vector3(0, 0.9f, 0), new Vector3(0, 0.4f, 0), new Vector3(0.9f, 0, 0));
+        cc.Outfit = Slot("Outfit", OutfitTag, new Vector3(0, 0, 0), new Vector3(0, -0.5f, 0), new Vector3(0, 0, 0));
+        cc.Accesories = Slot("Accessories", AccessoriesTag, new Vector3(0.5f, 0, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 0));
+        cc.Outfit.container.gameObject.AddComponent<SpriteRenderer>();
+        cc.Outfit.container.gameObject.AddComponent<Clothing>();
+        var preview = Engine.AsPrefab(Make(name + " Preview", null, Vector3.zero, typeof(SpriteRenderer)));
+        preview.GetComponent<SpriteRenderer>().sprite = Sprite(name + " preview", 2, 4);
+        preview.AddComponent<Visibiliti>();
+        cc.visibilityPrefab = preview;
+        return cc;
+    }
+
     static AudioClip Clip(string name) => Resources.Load<AudioClip>(name);
 
     /// <summary>A pickable prop as the scene holds one: sprite, colliders, L_PICK layer.</summary>
@@ -145,12 +197,40 @@ public static class GameScene
         redFlowerPlace = Make("RedFlowerPlace", world, new Vector3(60, 6, 0), typeof(SpriteRenderer)).AddComponent<GiftPlace>();
         redFlowerPlace.GetComponent<SpriteRenderer>().sprite = Sprite("RedFlowerPlace");
 
+        // The place characters are parked in the menu view, far from the house.
+        var menuPosition = Make("MenuPosition", null, new Vector3(-100, 0, 0)).transform;
+        // A mother in the Lobby, kept in place at start as the Bride is.
+        Character("Bride", CharController.CharacterType.MOM, world, new Vector3(12, 4, 0), menuPosition);
+
         // A heart spot.
         var heart = Prop("Heart", world, new Vector3(26, 8, 0));
         var heartItem = heart.gameObject.AddComponent<HeartItem>();
         heart.gameObject.AddComponent<Clicked>().onClick.AddPersistentListener(heartItem, "StarGo");
 
         BuildUI(cam);
+    }
+
+    /// <summary>A menu thumbnail: row, picture, the item with its lock overlay (tapping it tries
+    /// to unlock) and the stars bar of the price.</summary>
+    static GameObject ThumbnailPrefab()
+    {
+        var row = MakeUI("Thumbnail", null, Vector2.zero, new Vector2(190, 200));
+        var picture = MakeUI("Picture", row.transform, Vector2.zero, new Vector2(190, 200), typeof(RawImage));
+        var item = MakeUI("Item", picture.transform, Vector2.zero, new Vector2(190, 200), typeof(Image), typeof(Animator));
+        var lockImage = MakeUI("Lock", item.transform, Vector2.zero, new Vector2(120, 120), typeof(Image), typeof(Button));
+        var effect = MakeUI("Effect", lockImage.transform, Vector2.zero, new Vector2(120, 120));
+        var stars = MakeUI("Stars", lockImage.transform, new Vector2(0, -70), new Vector2(150, 30)).AddComponent<StarsBar>();
+        var star = MakeUI("Star", null, Vector2.zero, new Vector2(30, 30), typeof(Image));
+        MakeUI("Fill", star.transform, Vector2.zero, new Vector2(26, 26), typeof(Image));
+        stars.StarObject = Engine.AsPrefab(star);
+        stars.Effect = effect;
+        stars.LockRenderer = lockImage.GetComponent<Image>();
+        stars.Locked = Sprite("locked");
+        stars.Unlocked = Sprite("unlocked");
+        var mli = item.AddComponent<MenuLayoutItem>();
+        mli.animator = item.GetComponent<Animator>();
+        lockImage.GetComponent<Button>().onClick.AddPersistentListener(mli, "TryToUnlock");
+        return Engine.AsPrefab(row);
     }
 
     static void BuildUI(Camera cam)
@@ -170,14 +250,16 @@ public static class GameScene
         var layouts = new List<MenuLayout>();
         var types = new[] { MenuLayout.LayoutType.CharactersLayout, MenuLayout.LayoutType.ClothesLayout, MenuLayout.LayoutType.GamesLayout };
         var buttonTypes = new[] { MenuButton.ButtonType.Characters, MenuButton.ButtonType.Clothes, MenuButton.ButtonType.Games };
+        var itemPrefab = ThumbnailPrefab();
         for (int i = 0; i < 3; i++)
         {
-            var lay = MakeUI(types[i].ToString(), canvas, new Vector2(0, -240), new Vector2(1280, 240), typeof(Image), typeof(ScrollRect));
+            var lay = MakeUI(types[i].ToString(), canvas, new Vector2(0, -240), new Vector2(1280, 240), typeof(Image), typeof(ScrollRect), typeof(UItagged));
             var scroll = MakeUI("Scroll", lay.transform, Vector2.zero, new Vector2(1280, 0), typeof(MenuLayoutScroll));
             var items = MakeUI("Items", scroll.transform, Vector2.zero, new Vector2(1280, 200));
             var ml = lay.AddComponent<MenuLayout>();
             ml.layoutType = types[i];
             ml.ItemsTransform = items.transform;
+            ml.itemPrefab = itemPrefab;
             lay.GetComponent<ScrollRect>().content = (RectTransform)scroll.transform;
             layouts.Add(ml);
         }

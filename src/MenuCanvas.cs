@@ -343,14 +343,13 @@ namespace Zalmera
         /// <param name="background"></param>
         public void AddItemToLayout(GameObject obj, MenuLayout.LayoutType layoutType, bool wasDropped, float Offset, Transform background = null)
         {
-            // Items already listed or locked are not added. obj must carry a MenuLockItem, or
-            // GetComponent returns null and the IsLocked read throws.
+            // Items already listed are not added. Locked items are added too, as locked
+            // thumbnails. obj must carry a MenuLockItem, or AddPrefab's IsLocked read throws.
             MenuLayout lay = GetLayout(layoutType);
 
             if (lay != null)
                 if (!lay.ItemExists(obj))
-                    if (!obj.GetComponent<MenuLockItem>().IsLocked)
-                        waitEndOfFrame(obj, lay, wasDropped, Offset, background);
+                    waitEndOfFrame(obj, lay, wasDropped, Offset, background);
         }
 
         /// <summary>

@@ -97,9 +97,13 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class Selectable : MonoBehaviour
+    /// <summary>Takes the press itself, as Unity's does, so a press on a button does not reach
+    /// the handlers of its parents.</summary>
+    public class Selectable : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable = true;
+        public void OnPointerDown(PointerEventData eventData) { }
+        public void OnPointerUp(PointerEventData eventData) { }
         public Graphic targetGraphic;
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
     }

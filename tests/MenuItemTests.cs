@@ -1,0 +1,122 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Zalmera;
+using Scene = Zalmera.Scene;
+
+public class MenuItemTests
+{
+    static readonly Vector2 CharactersButton = new Vector2(440, 40);
+
+    static MenuLayout Characters => MenuCanvas.Instance.GetLayout(MenuLayout.LayoutType.CharactersLayout);
+
+    static void OpenCharactersInLobby()
+    {
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        Host.Click(CharactersButton);
+        Host.Wait(0.7f);
+    }
+
+    static void SwipeTo(float screenDx)
+    {
+        Host.PressScreen(new Vector2(640, 500));
+        Host.PressScreen(new Vector2(640 + screenDx, 500));
+        Host.ReleaseScreen(new Vector2(640 + screenDx, 500));
+    }
+
+    [Fact]
+    public void J11_J12_CharacterOutOfViewGoesToTheMenuAndIsDraggedBackOut()
+    {
+        Host.StartGame();
+        OpenCharactersInLobby();
+        var bride = GameObject.Find("Bride");
+        Assert.Empty(Characters.layoutItems);
+
+        // Out of view for a second: stored as a thumbnail, standing, position kept.
+        SwipeTo(-1000);
+        Host.Wait(0.5f);
+        Assert.True(bride.activeSelf);
+        Host.Wait(1f);
+        Assert.False(bride.activeSelf);
+        var item = Characters.layoutItems.Single();
+        Assert.Same(bride, item.worldObject);
+        Assert.Equal("Screenshot_1", ((RenderTexture)item.GetComponentInParent<RawImage>().texture).name);
+        Assert.False(item.transform.GetChild(0).gameObject.activeSelf);
+
+        // Pressing the thumbnail and leaving the layout brings her back under the finger.
+        var thumb = Host.Center(item.transform);
+        Host.PressScreen(thumb);
+        Host.PressScreen(new Vector2(640, 600));
+        Assert.True(bride.activeSelf);
+        Assert.Same(bride.GetComponent<PickController>(), InputManager.Instance.TopMost);
+        Assert.Empty(Characters.layoutItems);
+        Host.PressScreen(new Vector2(700, 620));
+        var world = Camera.main.ScreenToWorldPoint(new Vector3(700, 620, 0));
+        Assert.Equal(world.x, bride.transform.position.x, 1);
+        Host.ReleaseScreen(new Vector2(700, 620));
+        Assert.Null(InputManager.Instance.TopMost);
+
+        // Dropped over the open layout, she is stored again.
+        var p = Camera.main.WorldToScreenPoint(bride.transform.position);
+        Host.PressScreen(p);
+        Host.PressScreen(new Vector2(900, 120));
+        Host.ReleaseScreen(new Vector2(900, 120));
+        Host.Frames();
+        Assert.False(bride.activeSelf);
+        Assert.Same(bride, Characters.layoutItems.Single().worldObject);
+    }
+
+    [Fact]
+    public void J15_LockedThumbnailShowsItsPriceAndIsBoughtWithStarsOrOpensTheIapPanel()
+    {
+        Host.StartGame(() =>
+        {
+            var world = GameObject.Find("World").transform;
+            var teen = GameScene.Character("Teen", CharController.CharacterType.TEENGIRL, world, new Vector3(24, 4, 0), GameObject.Find("MenuPosition").transform);
+            var lockItem = teen.GetComponent<MenuLockItem>();
+            lockItem.IsLocked = true;
+            lockItem.Price = 2;
+            var baby = GameScene.Character("Baby", CharController.CharacterType.BABYBOY, world, new Vector3(28, 4, 0), GameObject.Find("MenuPosition").transform);
+            var babyLock = baby.GetComponent<MenuLockItem>();
+            babyLock.IsLocked = true;
+            babyLock.currency = MenuLockItem.CurrencyType.Iap;
+            babyLock.Price = 5;
+            var canvas = GameObject.Find("MenuCanvas").transform;
+            var panel = GameScene.MakeUI("Unlocker", canvas, new Vector2(0, 300), new Vector2(400, 100), typeof(CharacterUnlocker));
+            panel.GetComponent<CharacterUnlocker>().raw = GameScene.MakeUI("Picture", panel.transform, Vector2.zero, new Vector2(50, 50), typeof(RawImage)).GetComponent<RawImage>();
+            panel.GetComponent<CharacterUnlocker>().Price = GameScene.MakeUI("Price", panel.transform, Vector2.zero, new Vector2(50, 50), typeof(Text)).GetComponent<Text>();
+        });
+        OpenCharactersInLobby();
+        Host.Wait(0.5f);
+        var teenItem = Characters.layoutItems.Single(i => i.worldObject.name == "Teen");
+        var babyItem = Characters.layoutItems.Single(i => i.worldObject.name == "Baby");
+        var lockOverlay = teenItem.transform.GetChild(0);
+        Assert.True(lockOverlay.gameObject.activeSelf);
+        var stars = lockOverlay.GetComponentInChildren<StarsBar>().transform;
+        Host.Frames();
+        Assert.Equal(2, stars.childCount);
+
+        GameManager.Instance.StarsColected = 1;
+        MenuCanvas.Instance.UpdateStarsAmmount();
+        Assert.Equal(1, stars.Cast<Transform>().Count(s => s.GetChild(0).gameObject.activeSelf));
+        Host.Click(Host.Center(lockOverlay));
+        Assert.True(teenItem.lockObject.IsLocked);
+        Assert.Equal(1, GameManager.Instance.StarsColected);
+
+        GameManager.Instance.StarsColected = 3;
+        Host.Click(Host.Center(lockOverlay));
+        Assert.Equal(1, GameManager.Instance.StarsColected);
+        Assert.Equal("Buy", teenItem.animator.CurrentState);
+        Host.Wait(0.9f);
+        Assert.False(teenItem.lockObject.IsLocked);
+        Assert.Equal(1, PlayerPrefs.GetInt("Teen"));
+        Assert.Equal("X1", MenuCanvas.Instance.StarsAmmount.text);
+
+        // The IAP balance cannot cover the baby: the unlock panel opens with its price.
+        Host.Click(Host.Center(babyItem.transform.GetChild(0)));
+        Assert.Equal(Vector3.one, CharacterUnlocker.Instance.transform.localScale);
+        Assert.Equal("1.9$", CharacterUnlocker.Instance.Price.text);
+        Assert.True(babyItem.lockObject.IsLocked);
+    }
+}
