@@ -38,6 +38,39 @@ public static class GameScene
     // the scripts' TagName.
     public const TagName HatTag = (TagName)12, GlassesTag = (TagName)13, NeckTag = (TagName)14, OutfitTag = (TagName)15, AccessoriesTag = (TagName)16;
 
+    /// <summary>A garment: its five looks as children (the hanged one with the hanger box), worn
+    /// on the outfit container of the characters it fits.</summary>
+    public static ClothSetup Garment(string name, Transform parent, Vector3 position, params CharController.CharacterType[] fits)
+    {
+        var go = Make(name, parent, position);
+        go.layer = LayerMask.NameToLayer("L_PICK");
+        ClothSetup.Union Look(string look, bool active)
+        {
+            var child = Make(name + " " + look, go.transform, Vector3.zero, typeof(SpriteRenderer));
+            child.GetComponent<SpriteRenderer>().sprite = Sprite(name + " " + look, 1.5f, 2);
+            child.SetActive(active);
+            return new ClothSetup.Union(child);
+        }
+        var folded = Look("folded", true);
+        var pc = go.AddComponent<PickController>();
+        pc.MainSprite = folded.obj.GetComponent<SpriteRenderer>();
+        pc.targetContainers.Add(new PickController.TargetContainer { tagName = OutfitTag });
+        go.GetComponent<BoxCollider2D>().size = new Vector2(1.5f, 2);
+        var cs = go.AddComponent<ClothSetup>();
+        cs.compattible_character = fits;
+        cs.foldedObject = folded;
+        cs.standingObject = Look("standing", false);
+        cs.sittingObject = Look("sitting", false);
+        cs.sleepingObject = Look("sleeping", false);
+        cs.hangedObject = Look("hanged", false);
+        var hanger = cs.hangedObject.obj.AddComponent<BoxCollider2D>();
+        hanger.size = new Vector2(1, 0.4f);
+        hanger.offset = new Vector2(0, 0.8f);
+        hanger.enabled = false;
+        go.AddComponent<MenuLockItem>();
+        return cs;
+    }
+
     /// <summary>A character as the scene holds one: body sprite as child 0, its eight
     /// containers, Clothing on the outfit container, a lock item and a visibility preview.</summary>
     public static CharController Character(string name, CharController.CharacterType type, Transform parent, Vector3 position, Transform menuPosition)
@@ -202,6 +235,9 @@ public static class GameScene
         // A mother in the Lobby, kept in place at start as the Bride is.
         Character("Bride", CharController.CharacterType.MOM, world, new Vector3(12, 4, 0), menuPosition);
 
+        // A dress that fits mothers and fathers.
+        Garment("Dress", world, new Vector3(18, 5, 0), CharController.CharacterType.MOM, CharController.CharacterType.DAD);
+
         // A heart spot.
         var heart = Prop("Heart", world, new Vector3(26, 8, 0));
         var heartItem = heart.gameObject.AddComponent<HeartItem>();
@@ -285,6 +321,10 @@ public static class GameScene
         mc.StarsImage = starsImage;
         mc.ScreenshotCamera = screenshot.GetComponent<Camera>();
         mc.menuHeight = 2.4f;
+        GameObject Background(string n) { var b = Make(n, null, Vector3.zero, typeof(SpriteRenderer)); b.GetComponent<SpriteRenderer>().sprite = Sprite(n, 2, 3); return Engine.AsPrefab(b); }
+        mc.big_prefab = Background("BigBackground");
+        mc.medium_prefab = Background("MediumBackground");
+        mc.small_prefab = Background("SmallBackground");
         mc.SwapSpeed = 2;
 
         // Games layout filler.

@@ -23,6 +23,7 @@ namespace Zalmera
         FixedScrollQueue scrollSpeeds = new FixedScrollQueue(5);
         bool wasHeld;
         bool swiping;
+        PickController released;
         float inertia;
         Vector3 lastScreen;
 
@@ -103,7 +104,7 @@ namespace Zalmera
             {
                 IPickable pick = TopMost;
                 pick.MouseUp();
-                TopMost = null;
+                released = TopMost;
             }
             else if (swiping)
             {
@@ -111,6 +112,17 @@ namespace Zalmera
                     inertia = scrollSpeeds.AverageInertia();
             }
             swiping = false;
+        }
+
+        /// <summary>
+        /// The released pick stays TopMost for the rest of the frame, so every Update of that
+        /// frame still sees what was let go.
+        /// </summary>
+        void LateUpdate()
+        {
+            if (released != null && TopMost == released)
+                TopMost = null;
+            released = null;
         }
 
         /// <summary>

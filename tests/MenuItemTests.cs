@@ -120,3 +120,72 @@ public class MenuItemTests
         Assert.True(babyItem.lockObject.IsLocked);
     }
 }
+
+public class MenuViewTests
+{
+    [Fact]
+    public void J13_PushToMenuPutsTheGarmentStandingIntoTheClothesLayoutOnItsBackground()
+    {
+        Host.StartGame();
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        var dress = GameObject.Find("Dress").GetComponent<ClothSetup>();
+        dress.PushToMenu();
+        Assert.False(dress.gameObject.activeSelf);
+        Assert.True(dress.standingObject.obj.activeSelf);
+        Assert.False(dress.foldedObject.obj.activeSelf);
+        Assert.Equal(999, dress.standingObject.renderer.sortingOrder);
+        var clothes = MenuCanvas.Instance.GetLayout(MenuLayout.LayoutType.ClothesLayout);
+        Assert.Same(dress.gameObject, clothes.layoutItems.Single().worldObject);
+        Assert.False(ClothSetup.bigobj.activeSelf);
+        Assert.Equal(new Vector3(-100, -100, 0), ClothSetup.bigobj.transform.position);
+        Assert.Equal(Vector3.zero, ClothSetup.mediumobj.transform.position);
+        Assert.Equal(new Vector3(18, 5, 0), dress.transform.position);
+    }
+
+    [Fact]
+    public void J14_MenuViewPansBetweenItsLimitsTakesAndGivesBackCharacters()
+    {
+        Host.StartGame(() =>
+        {
+            var menuCam = GameScene.Make("MenuCamera", null, new Vector3(-100, 0, -10), typeof(Camera)).GetComponent<Camera>();
+            menuCam.orthographicSize = 2;
+            menuCam.targetTexture = new RenderTexture(512, 256, 0);
+            var view = GameScene.MakeUI("MenuView", GameObject.Find("MenuCanvas").transform, new Vector2(0, 200), new Vector2(400, 200), typeof(RawImage));
+            view.layer = LayerMask.NameToLayer("L_PICK");
+            var pc = view.AddComponent<PickController>();
+            pc.disableMove = true;
+            pc.IgnoreSounds = true;
+            view.GetComponent<BoxCollider2D>().size = new Vector2(400, 200);
+            var drag = view.AddComponent<CameraDrag>();
+            drag.menuCamera = menuCam;
+            drag.min = GameScene.Make("MenuMin", null, new Vector3(-106, 0, 0)).transform;
+            drag.max = GameScene.Make("MenuMax", null, new Vector3(-94, 0, 0)).transform;
+        });
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        var menuCam = GameObject.Find("MenuCamera").transform;
+        Host.PressScreen(new Vector2(640, 680));
+        Assert.Equal("MenuView", InputManager.Instance.TopMost.name);
+        Host.PressScreen(new Vector2(540, 680));
+        Assert.Equal(-98f, menuCam.position.x, 3);
+        Host.PressScreen(new Vector2(440, 680));
+        Assert.Equal(-98f, menuCam.position.x, 3);
+        Host.ReleaseScreen(new Vector2(440, 680));
+
+        // A held character released over the view is parked at the menu position.
+        var bride = GameObject.Find("Bride");
+        Host.PressScreen(Camera.main.WorldToScreenPoint(bride.transform.position));
+        Host.PressScreen(new Vector2(700, 700));
+        Host.ReleaseScreen(new Vector2(700, 700));
+        Assert.Equal("MenuPosition", bride.transform.parent.name);
+        Assert.Equal(Vector3.zero, bride.transform.localPosition);
+        Assert.True(bride.GetComponent<Rigidbody2D>().isKinematic);
+
+        // Pressed in the view, she comes out under the finger.
+        Host.PressScreen(new Vector2(540, 680));
+        Host.ReleaseScreen(new Vector2(540, 680));
+        Host.Frames(2);
+        var finger = Camera.main.ScreenToWorldPoint(new Vector3(540, 680, 0));
+        Assert.Equal(finger.x, bride.transform.position.x, 2);
+        Assert.False(bride.GetComponent<Rigidbody2D>().isKinematic);
+    }
+}
