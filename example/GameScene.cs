@@ -77,9 +77,12 @@ public static class GameScene
     {
         var go = Make(name, parent, position);
         go.layer = LayerMask.NameToLayer("L_PICK");
-        var body = Make(name + " Body", go.transform, Vector3.zero, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        var body = go.AddComponent<SpriteRenderer>();
         body.sprite = Sprite(name + " standing", 2, 4);
         body.sortingLayerName = "S_PICK";
+        var face = Make(name + " Face", go.transform, new Vector3(0, 1.4f, 0), typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        face.sprite = Sprite(name + " face", 0.8f, 0.8f);
+        face.sortingLayerName = "S_PICK";
         var pc = go.AddComponent<PickController>();
         pc.IsCharacter = true;
         pc.MainSprite = body;
@@ -110,7 +113,7 @@ public static class GameScene
         cc.Neck = Slot("Neck", NeckTag, new Vector3(0, 0.9f, 0), new Vector3(0, 0.4f, 0), new Vector3(0.9f, 0, 0));
         cc.Outfit = Slot("Outfit", OutfitTag, new Vector3(0, 0, 0), new Vector3(0, -0.5f, 0), new Vector3(0, 0, 0));
         cc.Accesories = Slot("Accessories", AccessoriesTag, new Vector3(0.5f, 0, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 0));
-        cc.Outfit.container.gameObject.AddComponent<SpriteRenderer>();
+        cc.Outfit.container.gameObject.AddComponent<SpriteRenderer>().sprite = Sprite(name + " outfit slot");
         cc.Outfit.container.gameObject.AddComponent<Clothing>();
         var preview = Engine.AsPrefab(Make(name + " Preview", null, Vector3.zero, typeof(SpriteRenderer)));
         preview.GetComponent<SpriteRenderer>().sprite = Sprite(name + " preview", 2, 4);

@@ -120,7 +120,7 @@ namespace Zalmera
             #endregion
 
             #region Containers Default Position
-            if (RightHand.container != null && !isDummy)
+            if (LeftHand.container != null && !isDummy)
             {
                 LeftHand.defaultPos = LeftHand.container.transform.localPosition;
             }
@@ -774,15 +774,16 @@ namespace Zalmera
 
         private void HandleOnMouseDragCollHit(Container HoveringOver)
         {
-            // During a drag, an empty SittingArea seats the character, and an occupied container
-            // of another kind makes it stand; an empty container of another kind changes nothing.
+            // During a drag, an empty SittingArea seats the character, a SleepingArea lays it down,
+            // and an occupied container of another kind makes it stand; an empty container of
+            // another kind changes nothing.
             if (HoveringOver.tag == TagName.SittingArea && HoveringOver.transform.childCount == 0)
             {
                 ChangeStance(StanceTypes.SITTING);
             }
             else if (HoveringOver.tag == TagName.SleepingArea)
             {
-                ChangeStance(StanceTypes.SITTING);
+                ChangeStance(StanceTypes.SLEEPING);
             }
             else
             {
