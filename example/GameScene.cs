@@ -114,6 +114,7 @@ public static class GameScene
         cc.Outfit = Slot("Outfit", OutfitTag, new Vector3(0, 0, 0), new Vector3(0, -0.5f, 0), new Vector3(0, 0, 0));
         cc.Accesories = Slot("Accessories", AccessoriesTag, new Vector3(0.5f, 0, 0), new Vector3(0.5f, -0.5f, 0), new Vector3(0.5f, 0.5f, 0));
         cc.Outfit.container.gameObject.AddComponent<SpriteRenderer>().sprite = Sprite(name + " outfit slot");
+        cc.Outfit.container.AcceptMultipleObj = true;
         cc.Outfit.container.gameObject.AddComponent<Clothing>();
         var preview = Engine.AsPrefab(Make(name + " Preview", null, Vector3.zero, typeof(SpriteRenderer)));
         preview.GetComponent<SpriteRenderer>().sprite = Sprite(name + " preview", 2, 4);
