@@ -202,3 +202,153 @@ public class HandsAndClothesTests
         Assert.False(shirt.hangedObject.obj.activeSelf);
     }
 }
+
+public class WardrobeTests
+{
+    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+    static Transform World => GameObject.Find("World").transform;
+
+    [Fact]
+    public void J28_GarmentSnapsToTheRailWhileDraggedAndHangsSortedAlongIt()
+    {
+        Host.StartGame(() =>
+        {
+            var rail = GameScene.Make("Rail", World, new Vector3(26, 11, 0)).AddComponent<ItemSupport>();
+            rail.start = GameScene.Make("RailStart", rail.transform, new Vector3(-2, 0, 0)).transform;
+            rail.end = GameScene.Make("RailEnd", rail.transform, new Vector3(2, 0, 0)).transform;
+            rail.start_order = 10;
+            rail.end_order = 20;
+            var jacket = GameScene.Garment("Jacket", World, new Vector3(25, 11, 0), CharController.CharacterType.DAD);
+            jacket.gameObject.AddComponent<SnapToSupport>();
+        });
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        Host.Frames();
+        var jacket = GameObject.Find("Jacket").GetComponent<ClothSetup>();
+        Assert.Equal("Rail", jacket.transform.parent.name);
+        Assert.True(jacket.hangedObject.obj.activeSelf);
+        Assert.DoesNotContain("♪ put outfit hanger back to closet", Host.Log);
+
+        // Taken off the rail and dropped away from it, it folds.
+        // A hanged garment is taken by its hanger.
+        Host.PressScreen(Pixel(new Vector3(25, 11.8f, 0)));
+        Assert.Contains("♪ take outfit hanger from closet", Host.Log);
+        Host.PressScreen(Pixel(new Vector3(20, 12, 0)));
+        Host.ReleaseScreen(Pixel(new Vector3(20, 12, 0)));
+        Assert.Null(jacket.transform.parent);
+        Assert.True(jacket.foldedObject.obj.activeSelf);
+
+        // Dragged near the rail it snaps onto it, and hangs there sorted by its place.
+        Host.PressScreen(Pixel(jacket.transform.position));
+        Host.PressScreen(Pixel(new Vector3(27, 11.3f, 0)));
+        Host.PressScreen(Pixel(new Vector3(27, 11.3f, 0)));
+        Assert.Equal(27f, jacket.transform.position.x, 2);
+        Assert.Equal(11f, jacket.transform.position.y, 2);
+        Host.ReleaseScreen(Pixel(new Vector3(27, 11.3f, 0)));
+        Assert.Equal("Rail", jacket.transform.parent.name);
+        Assert.True(jacket.hangedObject.obj.activeSelf);
+        Assert.Equal(17, jacket.hangedObject.renderer.sortingOrder);
+        Assert.True(jacket.GetComponent<Rigidbody2D>().isKinematic);
+        Assert.Contains("♪ put outfit hanger back to closet", Host.Log);
+    }
+
+    static ClothesShow Rack(string name, Vector3 at, int circles, bool lockFirstBig)
+    {
+        var rack = GameScene.Make(name, World, at);
+        Transform Slot(string slot, float x)
+        {
+            var c = GameScene.Container(name + " " + slot, rack.transform, new Vector3(x, 0, 0), (TagName)20, new Vector2(1.5f, 2));
+            return c.transform;
+        }
+        var show = rack.AddComponent<ClothesShow>();
+        show.big = Slot("Big", -2);
+        show.medium = Slot("Medium", 0);
+        show.small = Slot("Small", 2);
+        show.hat = Slot("Hat", 0);
+        show.hat.localPosition = new Vector3(0, 2, 0);
+        show.Big_Button = GameScene.Make(name + " BigUnlock", rack.transform, new Vector3(-2, -1.5f, 0));
+        show.Medium_Button = GameScene.Make(name + " MediumUnlock", rack.transform, new Vector3(0, -1.5f, 0));
+        show.Small_Button = GameScene.Make(name + " SmallUnlock", rack.transform, new Vector3(2, -1.5f, 0));
+        ClothesShow.Curtain Curtain(string side) => new ClothesShow.Curtain { Objects = Enumerable.Range(0, 3).Select(i => GameScene.Make(name + " " + side + i, rack.transform, Vector3.zero)).ToArray() };
+        show.right = Curtain("Right");
+        show.left = Curtain("Left");
+        for (int i = 0; i < circles; i++)
+        {
+            GameObject Piece(string size)
+            {
+                var g = GameScene.Garment(name + " " + size + i, null, Vector3.zero, CharController.CharacterType.DAD).gameObject;
+                g.GetComponent<MenuLockItem>().IsLocked = lockFirstBig && i == 0 && size == "Big";
+                return Engine.AsPrefab(g);
+            }
+            var circle = new ClothesShow.DummyCircle { big = Piece("Big"), medium = Piece("Medium"), small = Piece("Small") };
+            if (i == 0)
+            {
+                var hat = GameScene.Prop(name + " Hat", null, Vector3.zero);
+                hat.gameObject.AddComponent<HatController>();
+                circle.HatPlace = Engine.AsPrefab(hat.gameObject);
+            }
+            show.Clothes.Add(circle);
+        }
+        return show;
+    }
+
+    [Fact]
+    public void J29_CarouselSwapsCirclesBehindTheCurtainsLockedGarmentsStayAndPickedHatsLeave()
+    {
+        Host.StartGame(() =>
+        {
+            var unlock = GameScene.Make("ClothesUnlock", null, Vector3.zero).AddComponent<ClothesUnlock>();
+            unlock.boys = Rack("Boys", new Vector3(20, 10, 0), 2, true);
+            unlock.girls = Rack("Girls", new Vector3(60, 10, 0), 1, false);
+            var canvas = GameObject.Find("MenuCanvas").transform;
+            var next = GameScene.MakeUI("NextButton", canvas, new Vector2(500, 200), new Vector2(80, 80), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+            next.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(unlock.boys, "Next");
+            var prev = GameScene.MakeUI("PreviousButton", canvas, new Vector2(-500, 200), new Vector2(80, 80), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+            prev.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(unlock.boys, "Previous");
+            var unlockBig = GameScene.MakeUI("UnlockBigButton", canvas, new Vector2(500, 0), new Vector2(80, 80), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
+            unlockBig.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(unlock.boys, "UnlockBig");
+        });
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        Host.Frames(4);
+        var boys = ClothesUnlock.Instance.boys;
+        var big0 = boys.big.GetChild(0).gameObject;
+        Assert.Equal("Boys Big0(Clone)", big0.name);
+        Assert.True(big0.GetComponent<ClothSetup>().hangedObject.obj.activeSelf);
+        Assert.Equal(Vector3.one, boys.Big_Button.transform.localScale);
+        Assert.Equal(Vector3.zero, boys.Medium_Button.transform.localScale);
+        Assert.Equal("Boys Hat(Clone)", boys.hat.GetChild(0).name);
+
+        // The locked garment cannot be taken; its button asks the parental gate.
+        Host.PressScreen(Pixel(boys.big.position));
+        Assert.Null(InputManager.Instance.TopMost);
+        Host.ReleaseScreen(Pixel(boys.big.position));
+        Host.Click(new Vector2(1140, 480));
+        Assert.Contains("User want to unlock:Boys Big0(Clone)", Host.Log);
+        Assert.Equal(Vector3.one, MaturityTest.Instance.transform.localScale);
+
+        // Next closes the curtains, swaps to the second circle and opens them again.
+        Host.Click(new Vector2(1140, 680));
+        Host.Wait(0.5f);
+        Assert.True(boys.right.Objects[2].activeSelf);
+        Assert.Equal(1, boys.Current);
+        Assert.Equal("Boys Big1(Clone)", boys.big.GetChild(0).name);
+        Assert.Equal(-100f, big0.transform.position.y, 2);
+        Assert.Equal(0, boys.hat.childCount);
+        Host.Wait(0.5f);
+        Assert.True(boys.right.Objects[0].activeSelf);
+        Assert.Equal(Vector3.zero, boys.Big_Button.transform.localScale);
+
+        // Back on the first circle a picked hat leaves the rack for good.
+        Host.Click(new Vector2(140, 680));
+        Host.Wait(1f);
+        var hat = boys.hat.GetChild(0);
+        Host.PressScreen(Pixel(hat.position));
+        Host.PressScreen(Pixel(new Vector3(14, 12, 0)));
+        Host.ReleaseScreen(Pixel(new Vector3(14, 12, 0)));
+        Assert.Null(boys.Clothes[0].HatPlace);
+        Host.Click(new Vector2(1140, 680));
+        Host.Wait(1f);
+        Host.Click(new Vector2(140, 680));
+        Host.Wait(1f);
+        Assert.Equal(0, boys.hat.childCount);
+    }
+}
