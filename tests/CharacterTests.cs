@@ -5,7 +5,7 @@ using Zalmera;
 using Scene = Zalmera.Scene;
 using Stance = Zalmera.CharController.StanceTypes;
 
-public class CharacterTests
+public class CharacterTests : GameTest
 {
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
@@ -73,7 +73,7 @@ public class CharacterTests
     }
 }
 
-public class HandsAndClothesTests
+public class HandsAndClothesTests : GameTest
 {
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
@@ -203,7 +203,7 @@ public class HandsAndClothesTests
     }
 }
 
-public class WardrobeTests
+public class WardrobeTests : GameTest
 {
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
     static Transform World => GameObject.Find("World").transform;

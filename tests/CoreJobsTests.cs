@@ -5,7 +5,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class CoreJobsTests
+public class CoreJobsTests : GameTest
 {
 
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);

@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Zalmera;
 
-public class CoreTests
+public class CoreTests : GameTest
 {
 
     static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);

@@ -6,7 +6,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class CrossPromoTests
+public class CrossPromoTests : GameTest
 {
     static games_id Game(int id) => new games_id { game_id = id, bundle = "com.other.game" + id, url = "https://app.appsflyer.com/id" + id, app_id = "id" + id };
 

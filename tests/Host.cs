@@ -9,6 +9,12 @@ using Zalmera;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>Every test fails if the game logged an exception or error while it ran.</summary>
+public abstract class GameTest : IDisposable
+{
+    public void Dispose() => Xunit.Assert.DoesNotContain(Host.Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+}
+
 public static class Host
 {
     public static readonly List<string> Log = new List<string>();
@@ -43,6 +49,25 @@ public static class Host
         SceneManager.Register("Game", () => { GameScene.Build(); extra?.Invoke(); });
         SceneManager.Load(0);
         Wait(0.2f);
+    }
+
+    /// <summary>Adds a location to the scene's ScreenManager, as the scene would list it.</summary>
+    public static void AddLocation(Zalmera.Scene.Type type, float left, float right)
+    {
+        var sm = GameObject.Find("Main Camera").GetComponent<ScreenManager>();
+        var root = GameObject.Find("World").transform;
+        Transform At(string n, float x) => GameScene.Make(type + " " + n, root, new Vector3(x, 7.68f, 0)).transform;
+        var location = new Zalmera.Scene { currentScene = type, Left = At("Left", left), Right = At("Right", right), Navigator = At("Navigator", (left + right) / 2) };
+        location.sceneClip = Resources.Load<AudioClip>(type + " music");
+        sm.Scenes = sm.Scenes.Concat(new[] { location }).ToArray();
+    }
+
+    /// <summary>A pickable prop whose press calls method on target, wired as the scene does.</summary>
+    public static PickController Switch(string name, Vector3 at, UnityEngine.Object target, string method)
+    {
+        var pc = GameScene.Prop(name, GameObject.Find("World").transform, at);
+        pc.gameObject.AddComponent<Clicked>().onClick.AddPersistentListener(target, method);
+        return pc;
     }
 
     public static GameObject Make(string name, params Type[] components) => new GameObject(name, components);

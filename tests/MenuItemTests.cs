@@ -5,7 +5,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class MenuItemTests
+public class MenuItemTests : GameTest
 {
     static readonly Vector2 CharactersButton = new Vector2(440, 40);
 
@@ -121,7 +121,7 @@ public class MenuItemTests
     }
 }
 
-public class MenuViewTests
+public class MenuViewTests : GameTest
 {
     [Fact]
     public void J13_PushToMenuPutsTheGarmentStandingIntoTheClothesLayoutOnItsBackground()

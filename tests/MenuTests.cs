@@ -4,7 +4,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class MenuTests
+public class MenuTests : GameTest
 {
     static readonly Vector2 Characters = new Vector2(440, 40), Clothes = new Vector2(640, 40), Home = new Vector2(1200, 900);
 

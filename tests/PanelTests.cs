@@ -6,7 +6,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class PanelTests
+public class PanelTests : GameTest
 {
     static void StartInLobby(System.Action extra)
     {

@@ -6,7 +6,7 @@ using Xunit;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
-public class RewardTests
+public class RewardTests : GameTest
 {
     static void StartInLobby()
     {
@@ -71,7 +71,7 @@ public class RewardTests
     }
 }
 
-public class GiftTests
+public class GiftTests : GameTest
 {
     static Transform Canvas => GameObject.Find("MenuCanvas").transform;
 
