@@ -24,6 +24,7 @@ namespace Zalmera
         bool wasHeld;
         bool swiping;
         PickController released;
+        PickController pressed;
         float inertia;
         Vector3 lastScreen;
 
@@ -73,6 +74,7 @@ namespace Zalmera
             if (pick != null && (!overUI || pick.GetComponent<RectTransform>() != null))
             {
                 TopMost = pick;
+                pressed = pick;
                 ((IPickable)pick).MouseDown();
             }
             else if (pick == null && !overUI)
@@ -111,6 +113,11 @@ namespace Zalmera
                 if (scrollSpeeds.HasScrollHistory())
                     inertia = scrollSpeeds.AverageInertia();
             }
+            // A pick replaced during the hold (a spawner handing over its new object) still gets
+            // the MouseUp for the MouseDown it was sent.
+            if (pressed != null && pressed != released)
+                ((IPickable)pressed).MouseUp();
+            pressed = null;
             swiping = false;
         }
 
