@@ -42,6 +42,11 @@ public class CoreTests : GameTest
         Host.ReleaseScreen(Pixel(new Vector3(18, 12, 0)));
         Assert.NotSame(shelf.transform, cup.transform.parent);
         Assert.False(cup.RigidbodyObj.isKinematic);
+
+        // Landing plays the drop sound once.
+        Physics2D.Land(cup.gameObject);
+        Physics2D.Land(cup.gameObject);
+        Assert.Equal(1, Host.Count("♪ drop on floor - generic op1"));
     }
 
     [Fact]

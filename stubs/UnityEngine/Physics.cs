@@ -113,8 +113,8 @@ namespace UnityEngine
             if (ignore) ignored.Add((a, b)); else ignored.Remove((a, b));
         }
         /// <summary>Host: the object lands. It stops falling on the first collider below it (a
-        /// ray down from its lowest point), and gets OnCollisionEnter2D, OnTriggerEnter2D and
-        /// OnTriggerStay2D with that collider, as Unity's physics would deliver them.</summary>
+        /// ray down from its lowest point); both get OnCollisionEnter2D, OnTriggerEnter2D and
+        /// OnTriggerStay2D with the other's collider, as Unity's physics would deliver them.</summary>
         public static Collider2D Land(GameObject go)
         {
             var own = go.GetComponentsInChildren<Collider2D>();
@@ -128,6 +128,14 @@ namespace UnityEngine
             go.SendMessage("OnCollisionEnter2D", collision, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnTriggerEnter2D", ground, SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnTriggerStay2D", ground, SendMessageOptions.DontRequireReceiver);
+            // The ground is told too, with the lander's collider.
+            var lander = own.FirstOrDefault();
+            if (lander != null && ground != null)
+            {
+                ground.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { collider = lander, otherCollider = ground }, SendMessageOptions.DontRequireReceiver);
+                ground.gameObject.SendMessage("OnTriggerEnter2D", lander, SendMessageOptions.DontRequireReceiver);
+                ground.gameObject.SendMessage("OnTriggerStay2D", lander, SendMessageOptions.DontRequireReceiver);
+            }
             return ground;
         }
 
