@@ -1,21 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
 public class CakeTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
     const TagName StandTag = (TagName)21;
-
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
 
     static SpriteRenderer Renderer(string name, Transform parent, Vector3 at, bool enabled = true)
     {
@@ -45,7 +37,6 @@ public class CakeTests : GameTest
     /// belt that takes cakes to the counter.</summary>
     static void BuildCakeShop()
     {
-        Host.AddLocation(Scene.Type.CakeShop, 90, 120);
         var floor = GameScene.Make("ShopFloor", World, new Vector3(105, 1, 0), typeof(BoxCollider2D));
         floor.layer = LayerMask.NameToLayer("L_FREEZE");
         floor.GetComponent<BoxCollider2D>().size = new Vector2(30, 2);
@@ -106,13 +97,7 @@ public class CakeTests : GameTest
         Host.Switch("BeltButton", new Vector3(92, 12, 0), belt, "Push");
     }
 
-    static CakeSetup StartShop()
-    {
-        Host.StartGame(BuildCakeShop);
-        ScreenManager.Instance.GoToScene(Scene.Type.CakeShop);
-        Host.Frames();
-        return null;
-    }
+    static void StartShop() => StartAt(Scene.Type.CakeShop, 90, 120, BuildCakeShop);
 
     static CakeSetup Cake => GameObject.Find("CakeStand").transform.GetChild(0).GetComponent<CakeSetup>();
 

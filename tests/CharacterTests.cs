@@ -1,21 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 using Stance = Zalmera.CharController.StanceTypes;
 
 public class CharacterTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-
-    /// <summary>Presses at from, drags through the points, releases at the last.</summary>
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
 
     static void StartLobby(System.Action extra = null)
     {
@@ -75,16 +67,6 @@ public class CharacterTests : GameTest
 
 public class HandsAndClothesTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
-
-    static Transform World => GameObject.Find("World").transform;
 
     static PickController Item(string name, Vector3 at, params TagName[] targets) => GameScene.Prop(name, World, at, targets);
 
@@ -205,8 +187,6 @@ public class HandsAndClothesTests : GameTest
 
 public class WardrobeTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
 
     [Fact]
     public void J28_GarmentSnapsToTheRailWhileDraggedAndHangsSortedAlongIt()

@@ -2,14 +2,13 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
 public class CoreJobsTests : GameTest
 {
 
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static void TapWorld(Vector3 world) { Host.PressScreen(Pixel(world)); Host.ReleaseScreen(Pixel(world)); }
     static Transform Cam => Camera.main.transform;
 
     [Fact]
@@ -42,7 +41,7 @@ public class CoreJobsTests : GameTest
         Host.StartGame();
         Assert.Equal(-20f, Cam.position.x, 2);
         Assert.False(MenuCanvas.Instance.MenuIsActive);
-        TapWorld(new Vector3(-20, 6, 0));
+        Tap(new Vector3(-20, 6, 0));
         Assert.Equal(20f, Cam.position.x, 2);
         Assert.Equal(Scene.Type.Lobby, ScreenManager.Instance.SelectedScene);
         Assert.Contains("♪ lobby music", Host.Log);
@@ -64,7 +63,7 @@ public class CoreJobsTests : GameTest
     public void J03_SwipeScrollsInsideTheBoundsWithInertiaAndIsKeptForTheNextVisit()
     {
         Host.StartGame();
-        TapWorld(new Vector3(-20, 6, 0));
+        Tap(new Vector3(-20, 6, 0));
         Host.PressScreen(new Vector2(640, 900));
         for (int i = 1; i <= 4; i++) Host.PressScreen(new Vector2(640 + 25 * i, 900));
         Assert.Equal(20f - 100 / 62.5f, Cam.position.x, 2);
@@ -145,7 +144,7 @@ public class CoreJobsTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("LockedHat"));
 
         // Start music stops on leaving the main menu and is not started again.
-        TapWorld(new Vector3(-20, 6, 0));
+        Tap(new Vector3(-20, 6, 0));
         Assert.Contains("Analytics: screen Lobby", Host.Log);
     }
 }

@@ -2,20 +2,17 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Host;
 using Zalmera;
 
 public class CoreTests : GameTest
 {
 
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-
-    static void TapWorld(Vector3 world) { Host.PressScreen(Pixel(world)); Host.ReleaseScreen(Pixel(world)); }
-
     [Fact]
     public void J04_DragAndDropIntoContainer_TapSnapsBack_FreeDropFalls()
     {
         Host.StartGame();
-        TapWorld(new Vector3(-20, 6, 0));
+        Tap(new Vector3(-20, 6, 0));
         var cup = GameObject.Find("Cup").GetComponent<PickController>();
         var shelf = GameObject.Find("Shelf");
 
@@ -31,7 +28,7 @@ public class CoreTests : GameTest
         Assert.Equal(Vector3.zero, cup.transform.localPosition);
 
         // A tap leaves it where it was, still held by the shelf.
-        TapWorld(cup.transform.position);
+        Tap(cup.transform.position);
         Host.Wait(0.5f);
         Assert.Same(shelf.transform, cup.transform.parent);
         Assert.True(cup.RigidbodyObj.isKinematic);

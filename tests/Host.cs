@@ -107,11 +107,28 @@ public static class Host
     public static void Wait(float seconds) => Engine.Run(seconds);
 
     /// <summary>Screen pixel of a world point under the main camera.</summary>
-    public static Vector2 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+    public static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
-    public static void Press(Vector3 world) { Input.SetMouse(Screen(world), true); Frames(); }
-    public static void Move(Vector3 world, int frames = 1) { Input.SetMouse(Screen(world), true); Frames(frames); }
-    public static void Release() { Input.SetMouse(Input.mousePosition, false); Frames(); }
+    public static Transform World => GameObject.Find("World").transform;
+
+    /// <summary>Presses at from, drags through the points, releases at the last.</summary>
+    public static void Drag(Vector3 from, params Vector3[] through)
+    {
+        PressScreen(Pixel(from));
+        foreach (var p in through) PressScreen(Pixel(p));
+        ReleaseScreen(Pixel(through.Last()));
+    }
+
+    public static void Tap(Vector3 at) { PressScreen(Pixel(at)); ReleaseScreen(Pixel(at)); }
+
+    /// <summary>The game with an added location, the view moved there.</summary>
+    public static void StartAt(Zalmera.Scene.Type type, float left, float right, Action extra)
+    {
+        StartGame(() => { AddLocation(type, left, right); extra(); });
+        ScreenManager.Instance.GoToScene(type);
+        Frames();
+    }
+
     public static void PressScreen(Vector2 pixel) { Input.SetMouse(pixel, true); Frames(); }
     public static void ReleaseScreen(Vector2 pixel) { Input.SetMouse(pixel, false); Frames(); }
 

@@ -2,23 +2,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
 public class HouseTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
-
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
-
-    static void Tap(Vector3 at) { Host.PressScreen(Pixel(at)); Host.ReleaseScreen(Pixel(at)); }
-
     static GameObject Sprite(string name, Transform parent, Vector3 at)
     {
         var go = GameScene.Make(name, parent, at, typeof(SpriteRenderer));
@@ -33,18 +22,11 @@ public class HouseTests : GameTest
         return pc;
     }
 
-    /// <summary>The ceremony hall (x 170 to 200).</summary>
-    static void StartHall(System.Action extra)
-    {
-        Host.StartGame(() => { Host.AddLocation(Scene.Type.Ceremony, 170, 200); extra(); });
-        ScreenManager.Instance.GoToScene(Scene.Type.Ceremony);
-        Host.Frames();
-    }
 
     [Fact]
     public void J36_ItemInTheGiftBoxIsWrappedAndUnwrapsWhenHeldStill()
     {
-        StartHall(() =>
+        StartAt(Scene.Type.Ceremony, 170, 200, () =>
         {
             var box = GameScene.Container("GiftBox", World, new Vector3(180, 5, 0), (TagName)24, new Vector2(2, 2));
             box.gameObject.AddComponent<Gift>().MoveContainer = GameScene.Container("GiftPile", World, new Vector3(186, 5, 0), (TagName)25, new Vector2(2, 2));
@@ -93,7 +75,7 @@ public class HouseTests : GameTest
     [Fact]
     public void J37_LimoComesAndGoesCharactersSitInItAndOnlyTheLastShows()
     {
-        StartHall(() =>
+        StartAt(Scene.Type.Ceremony, 170, 200, () =>
         {
             var limo = GameScene.Make("LimoCar", World, new Vector3(185, 4, 0));
             var seats = GameScene.Container("Seats", limo.transform, new Vector3(0, 1, 0), TagName.SittingArea, new Vector2(3, 2));
@@ -158,7 +140,7 @@ public class HouseTests : GameTest
     [Fact]
     public void J38_SlidingDoorsWithPartnerDrawersAndFrameDoorsThatLockCharactersIn()
     {
-        StartHall(() =>
+        StartAt(Scene.Type.Ceremony, 170, 200, () =>
         {
             var chime = GameScene.Make("Chime", World, Vector3.zero).AddComponent<AudioHelper>();
             chime.clip = Resources.Load<AudioClip>("door chime");
@@ -233,7 +215,7 @@ public class HouseTests : GameTest
     [Fact]
     public void J40_PrintingShowsAnAmountAndSlidesABillOut()
     {
-        StartHall(() =>
+        StartAt(Scene.Type.Ceremony, 170, 200, () =>
         {
             var printer = GameScene.Container("Printer", World, new Vector3(185, 6, 0), (TagName)26, new Vector2(1, 1));
             var handler = printer.gameObject.AddComponent<BillHandler>();
@@ -258,9 +240,6 @@ public class HouseTests : GameTest
 
 public class ElevatorTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static void Tap(Vector3 at) { Host.PressScreen(Pixel(at)); Host.ReleaseScreen(Pixel(at)); }
-
     /// <summary>The example's elevator at (28, 4) in the Lobby, its upper door at (145, 4) in the
     /// Party, with call buttons on both floors and the car's own button.</summary>
     static Elevator StartWithElevator()

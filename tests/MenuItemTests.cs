@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 

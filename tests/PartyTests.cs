@@ -1,21 +1,13 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
 public class PartyTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
     const TagName DjTag = (TagName)23;
-
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
 
     /// <summary>Holds the pressed object so that, once it is lifted above the finger, its pivot
     /// is at the point.</summary>
@@ -31,14 +23,11 @@ public class PartyTests : GameTest
     /// <summary>The party (x 130 to 160) with the Groom at (140, 4).</summary>
     static void StartParty(System.Action extra)
     {
-        Host.StartGame(() =>
+        StartAt(Scene.Type.Party, 130, 160, () =>
         {
-            Host.AddLocation(Scene.Type.Party, 130, 160);
             GameScene.Character("Groom", CharController.CharacterType.DAD, World, new Vector3(140, 4, 0), GameObject.Find("MenuPosition").transform);
             extra();
         });
-        ScreenManager.Instance.GoToScene(Scene.Type.Party);
-        Host.Frames();
     }
 
     [Fact]

@@ -2,15 +2,12 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Host;
 using Zalmera;
 using Scene = Zalmera.Scene;
 
 public class SpawnerTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
-    static void Tap(Vector3 at) { Host.PressScreen(Pixel(at)); Host.ReleaseScreen(Pixel(at)); }
-
     static PickController[] Prefabs(params string[] names) => names.Select(n => Engine.AsPrefab(GameScene.Prop(n, null, Vector3.zero).gameObject).GetComponent<PickController>()).ToArray();
 
     static ObjectSpawner Spawner(string name, Vector3 at, params string[] prefabs)
@@ -22,18 +19,11 @@ public class SpawnerTests : GameTest
         return s;
     }
 
-    /// <summary>The wedding store (x 210 to 240).</summary>
-    static void StartStore(System.Action extra)
-    {
-        Host.StartGame(() => { Host.AddLocation(Scene.Type.WeddingStore, 210, 240); extra(); });
-        ScreenManager.Instance.GoToScene(Scene.Type.WeddingStore);
-        Host.Frames();
-    }
 
     [Fact]
     public void J41_SpawnersInOrderInPlaceCountedOnlyIfEmptyTimedAndAfterDestroy()
     {
-        StartStore(() =>
+        StartAt(Scene.Type.WeddingStore, 210, 240, () =>
         {
             var tray = GameScene.Container("Tray", World, new Vector3(218, 10, 0), (TagName)27, new Vector2(2, 1));
             tray.AcceptMultipleObj = true;
@@ -87,7 +77,7 @@ public class SpawnerTests : GameTest
     [Fact]
     public void J41_PileSpawnerGivesARandomObjectInHandShrinksAndRefills()
     {
-        StartStore(() =>
+        StartAt(Scene.Type.WeddingStore, 210, 240, () =>
         {
             var pile = Spawner("FlowerPile", new Vector3(220, 4, 0), "Rose", "Tulip");
             pile.infiniteStack = true;
@@ -119,27 +109,10 @@ public class SpawnerTests : GameTest
 
 public class HelperTests : GameTest
 {
-    static Vector2 Pixel(Vector3 world) => Camera.main.WorldToScreenPoint(world);
-    static Transform World => GameObject.Find("World").transform;
-
-    static void Drag(Vector3 from, params Vector3[] through)
-    {
-        Host.PressScreen(Pixel(from));
-        foreach (var p in through) Host.PressScreen(Pixel(p));
-        Host.ReleaseScreen(Pixel(through.Last()));
-    }
-
-    static void StartStore(System.Action extra)
-    {
-        Host.StartGame(() => { Host.AddLocation(Scene.Type.WeddingStore, 210, 240); extra(); });
-        ScreenManager.Instance.GoToScene(Scene.Type.WeddingStore);
-        Host.Frames();
-    }
-
     [Fact]
     public void J42_ContainerHelpersScaleStackFillPushAndDisableSockets()
     {
-        StartStore(() =>
+        StartAt(Scene.Type.WeddingStore, 210, 240, () =>
         {
             var vase = GameScene.Container("Vase", World, new Vector3(217, 10, 0), (TagName)28, new Vector2(1, 1));
             vase.gameObject.AddComponent<Scaler>().Height = 5;
@@ -223,7 +196,7 @@ public class HelperTests : GameTest
     [Fact]
     public void J42_PickHelpersDestroyButtonDownChildSortingAndSounds()
     {
-        StartStore(() =>
+        StartAt(Scene.Type.WeddingStore, 210, 240, () =>
         {
             GameScene.Prop("Napkin", World, new Vector3(217, 4, 0)).gameObject.AddComponent<DestroyOnPick>();
             var bell = GameScene.MakeUI("ServiceBell", GameObject.Find("MenuCanvas").transform, new Vector2(0, 300), new Vector2(80, 80), typeof(Image)).AddComponent<ButtonDown>();
@@ -281,7 +254,7 @@ public class HelperTests : GameTest
     [Fact]
     public void J42_AudioControllerIn3DWithDelayAndFade()
     {
-        StartStore(() => { });
+        StartAt(Scene.Type.WeddingStore, 210, 240, () => { });
         var far = GameScene.Make("Speaker", World, new Vector3(229, 5, 0)).transform;
         var c = SoundManager.Instance.Play(SoundManager.SoundType.Effect, "applause", 0.8f, false, true, true, 0.5f, far);
         Assert.DoesNotContain("♪ applause", Host.Log);
