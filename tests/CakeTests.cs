@@ -211,6 +211,7 @@ public class CakeTests : GameTest
         Assert.Single(fresh);
         Assert.Equal(new Vector3(110, 3, 0), fresh[0].transform.position);
         Assert.True(fresh[0].GetComponent<BoxCollider2D>().enabled);
+        Assert.All(fresh[0].Decorations, d => Assert.True(d.transform.IsChildOf(fresh[0].transform)));
 
         Host.Wait(0.8f);
         Assert.Equal("Counter", cake.transform.parent.name);

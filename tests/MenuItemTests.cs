@@ -114,7 +114,22 @@ public class MenuItemTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("Teen"));
         Assert.Equal("X1", MenuCanvas.Instance.StarsAmmount.text);
 
+        // Bought, she comes back when her place is seen again and her thumbnail goes; its stars
+        // bar drops its subscription at the next stars change.
+        int listeners = MenuCanvas.Instance.StarsAmmountChanged.GetInvocationList().Length;
+        ScreenManager.Instance.GoToScene(Scene.Type.MainMenu);
+        Host.Frames();
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        Host.Frames(2);
+        Assert.True(GameObject.Find("Teen").activeSelf);
+        Assert.True(teenItem == null);
+        MenuCanvas.Instance.UpdateStarsAmmount();
+        Assert.Equal(listeners - 1, MenuCanvas.Instance.StarsAmmountChanged.GetInvocationList().Length);
+
         // The IAP balance cannot cover the baby: the unlock panel opens with its price.
+        Host.Click(CharactersButton);
+        Host.Wait(0.7f);
+        Assert.True(Characters.IsVisible);
         Host.Click(Host.Center(babyItem.transform.GetChild(0)));
         Assert.Equal(Vector3.one, CharacterUnlocker.Instance.transform.localScale);
         Assert.Equal("1.9$", CharacterUnlocker.Instance.Price.text);
