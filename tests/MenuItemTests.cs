@@ -127,6 +127,7 @@ public class MenuItemTests : GameTest
         Assert.Equal(listeners - 1, MenuCanvas.Instance.StarsAmmountChanged.GetInvocationList().Length);
 
         // The IAP balance cannot cover the baby: the unlock panel opens with its price.
+        Host.Wait(0.5f);
         Host.Click(CharactersButton);
         Host.Wait(0.7f);
         Assert.True(Characters.IsVisible);
