@@ -29,7 +29,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal IEnumerator root;
-        internal string method;
         internal object waiting;
         internal float resumeAt;
         internal bool done, stopped;
