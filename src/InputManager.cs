@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 namespace Zalmera
 {
@@ -18,7 +17,8 @@ namespace Zalmera
         /// <summary>While true, the button counts as held.</summary>
         public bool SimulateMouseDown { get; set; }
 
-        public float inertiaDamping = 0.9f;
+        /// <summary>Share of the swipe speed kept each frame after release.</summary>
+        const float InertiaDamping = 0.9f;
 
         FixedScrollQueue scrollSpeeds = new FixedScrollQueue(5);
         bool wasHeld;
@@ -56,7 +56,7 @@ namespace Zalmera
             if (!held && inertia != 0f)
             {
                 ScreenManager.Instance.ScreenScroll(new Vector3(inertia, 0f, 0f));
-                inertia *= inertiaDamping;
+                inertia *= InertiaDamping;
                 if (Mathf.Abs(inertia) < 0.001f)
                     inertia = 0f;
             }
