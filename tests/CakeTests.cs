@@ -11,8 +11,7 @@ public class CakeTests : GameTest
 
     static SpriteRenderer Renderer(string name, Transform parent, Vector3 at, bool enabled = true)
     {
-        var r = GameScene.Make(name, parent, at, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        r.sprite = GameScene.Sprite(name);
+        var r = Shown(name, parent, at).GetComponent<SpriteRenderer>();
         r.enabled = enabled;
         return r;
     }

@@ -17,7 +17,7 @@ public class CrossPromoTests : GameTest
         SceneManager.Register("Game", GameScene.Build);
         SceneManager.Load(0);
         var parse = ParseController.instance;
-        foreach (var id in ids) { parse.Games.Add(Game(id)); parse.Icons.Add(Host.Sprite("icon" + id)); }
+        foreach (var id in ids) { parse.Games.Add(Game(id)); parse.Icons.Add(GameScene.Sprite("icon" + id)); }
         Host.Wait(0.2f);
         return MenuCanvas.Instance.GetLayout(MenuLayout.LayoutType.GamesLayout).ItemsTransform;
     }
@@ -32,7 +32,7 @@ public class CrossPromoTests : GameTest
         Assert.Equal("icon3", items.GetChild(0).GetComponent<Image>().sprite.name);
 
         ParseController.instance.Games.Add(Game(7));
-        ParseController.instance.Icons.Add(Host.Sprite("icon7"));
+        ParseController.instance.Icons.Add(GameScene.Sprite("icon7"));
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
         ScreenManager.Instance.GoToScene(Scene.Type.MainMenu);
         Host.Frames();
@@ -107,7 +107,7 @@ public class CrossPromoTests : GameTest
         Host.Wait(0.2f);
         var banner = GameObject.Find("MenuCanvas").transform.Find("Banner").gameObject;
         Assert.False(banner.activeSelf);
-        ParseController.instance.DownloadBanner(Host.Sprite("banner", 3, 1), Game(4));
+        ParseController.instance.DownloadBanner(GameScene.Sprite("banner", 3, 1), Game(4));
         Assert.True(banner.activeSelf);
         Assert.Equal("banner", banner.GetComponent<Image>().sprite.name);
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);

@@ -70,37 +70,12 @@ public static class Host
         return pc;
     }
 
-    public static GameObject Make(string name, params Type[] components) => new GameObject(name, components);
-
-    public static GameObject Make(string name, Transform parent, Vector3 position, params Type[] components)
+    /// <summary>An object showing a blank sprite, named after it unless another is given.</summary>
+    public static GameObject Shown(string name, Transform parent, Vector3 at, string sprite = null)
     {
-        var go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        go.transform.position = position;
+        var go = GameScene.Make(name, parent, at, typeof(SpriteRenderer));
+        go.GetComponent<SpriteRenderer>().sprite = GameScene.Sprite(sprite ?? name);
         return go;
-    }
-
-    public static T Add<T>(this GameObject go) where T : Component => go.AddComponent<T>();
-
-    public static Sprite Sprite(string name, float width = 1, float height = 1) =>
-        UnityEngine.Sprite.Create(new Texture2D((int)(width * 100), (int)(height * 100)) { name = name }, new Rect(0, 0, width * 100, height * 100), new Vector2(0.5f, 0.5f), 100);
-
-    /// <summary>The managers a scene holds and a main camera at (0, 7.68) showing 20 by 15 units.</summary>
-    public static Camera Managers()
-    {
-        var gm = Make("GameManager").Add<GameManager>();
-        gm.allLockedItems = new List<MenuLockItem>();
-        gm.allLocks = new List<GameObject>();
-        Make("SoundManager").Add<SoundManager>();
-        Make("InputManager").Add<InputManager>();
-        Make("SaveManager").Add<SaveManager>();
-        var camGo = Make("Main Camera");
-        camGo.tag = "MainCamera";
-        var cam = camGo.Add<Camera>();
-        cam.orthographicSize = 7.68f;
-        camGo.transform.position = new Vector3(0, 7.68f, -10);
-        camGo.Add<Camera2D>();
-        return cam;
     }
 
     public static void Frames(int n = 1) { for (int i = 0; i < n; i++) Engine.Step(); }

@@ -8,13 +8,6 @@ using Scene = Zalmera.Scene;
 
 public class HouseTests : GameTest
 {
-    static GameObject Sprite(string name, Transform parent, Vector3 at)
-    {
-        var go = GameScene.Make(name, parent, at, typeof(SpriteRenderer));
-        go.GetComponent<SpriteRenderer>().sprite = GameScene.Sprite(name);
-        return go;
-    }
-
     static PickController Fixed(string name, Vector3 at)
     {
         var pc = GameScene.Prop(name, World, at);
@@ -83,7 +76,7 @@ public class HouseTests : GameTest
             var door = Fixed("LimoDoor", new Vector3(188, 5, 0));
             door.transform.SetParent(limo.transform, true);
             var sd = door.gameObject.AddComponent<SimpleDoor>();
-            sd.obj = new[] { Sprite("DoorClosed", door.transform, Vector3.zero), Sprite("DoorOpen", door.transform, Vector3.zero) };
+            sd.obj = new[] { Shown("DoorClosed", door.transform, Vector3.zero), Shown("DoorOpen", door.transform, Vector3.zero) };
             sd.obj[1].SetActive(false);
             sd.speed = 0.1f;
             var aunt = GameScene.Character("Aunt", CharController.CharacterType.TEENGIRL, World, new Vector3(195, 10, 0), GameObject.Find("MenuPosition").transform);
@@ -159,7 +152,7 @@ public class HouseTests : GameTest
 
             var frame = Fixed("FrameDoor", new Vector3(192, 6, 0));
             var sd = frame.gameObject.AddComponent<SimpleDoor>();
-            sd.obj = new[] { Sprite("FrameClosed", frame.transform, Vector3.zero), Sprite("FrameHalf", frame.transform, Vector3.zero), Sprite("FrameOpen", frame.transform, Vector3.zero) };
+            sd.obj = new[] { Shown("FrameClosed", frame.transform, Vector3.zero), Shown("FrameHalf", frame.transform, Vector3.zero), Shown("FrameOpen", frame.transform, Vector3.zero) };
             sd.obj[1].SetActive(false);
             sd.obj[2].SetActive(false);
             sd.speed = 0.1f;

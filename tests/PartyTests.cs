@@ -13,13 +13,6 @@ public class PartyTests : GameTest
     /// is at the point.</summary>
     static Vector3 Lifted(Vector3 point, PickController pc) => new Vector3(point.x, point.y / 0.99f - pc.pickupOffset, 0);
 
-    static GameObject Child(string name, Transform parent, Vector3 at, string sprite = null)
-    {
-        var go = GameScene.Make(name, parent, at, typeof(SpriteRenderer));
-        go.GetComponent<SpriteRenderer>().sprite = GameScene.Sprite(sprite ?? name);
-        return go;
-    }
-
     /// <summary>The party (x 130 to 160) with the Groom at (140, 4).</summary>
     static void StartParty(System.Action extra)
     {
@@ -39,10 +32,10 @@ public class PartyTests : GameTest
             var disk = GameScene.Prop("DanceDisk", World, new Vector3(152, 3, 0), DjTag).gameObject.AddComponent<Disk>();
             disk.song = DiscoBall.Songs.Dance;
             disk.clip = Resources.Load<AudioClip>("dance song");
-            disk.ren = Child("Label", disk.transform, Vector3.zero).GetComponent<SpriteRenderer>();
+            disk.ren = Shown("Label", disk.transform, Vector3.zero).GetComponent<SpriteRenderer>();
             var ball = GameScene.Make("DiscoBall", World, new Vector3(145, 14, 0)).AddComponent<DiscoBall>();
             ball.ob = GameScene.Make("BallLights", ball.transform, Vector3.zero);
-            for (int i = 0; i < 3; i++) Child("Light" + i, ball.ob.transform, new Vector3(i - 1, 0, 0), "light");
+            for (int i = 0; i < 3; i++) Shown("Light" + i, ball.ob.transform, new Vector3(i - 1, 0, 0), "light");
             ball.fog = GameScene.Make("Fog", ball.transform, Vector3.zero, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
             var floor = GameScene.Make("DiscoFloor", World, new Vector3(145, 1, 0)).AddComponent<DiscoFloor>();
             floor.ob = GameScene.Make("FloorLights", floor.transform, Vector3.zero);
@@ -90,7 +83,7 @@ public class PartyTests : GameTest
             glass.ren.sprite = glass.empty;
             glass.box = GameScene.Container("GlassTop", glassPc.transform, new Vector3(0, 0.4f, 0), TagName.Chamapgne, new Vector2(0.6f, 0.4f)).GetComponent<BoxCollider2D>();
             var food = GameScene.Prop("CakePiece", World, new Vector3(154, 3, 0), TagName.CharMouth).gameObject.AddComponent<FoodItem>();
-            food.targetSprite = Child("Piece", food.transform, Vector3.zero).transform;
+            food.targetSprite = Shown("Piece", food.transform, Vector3.zero).transform;
             food.spriteStages = new[] { GameScene.Sprite("bitten once"), GameScene.Sprite("bitten twice") };
         });
         var bottle = GameObject.Find("Bottle").GetComponent<PickController>();
@@ -148,7 +141,7 @@ public class PartyTests : GameTest
             var outside = GameScene.Make("Launcher", World, new Vector3(150, 4, 0)).transform;
             box.fires = Enumerable.Range(0, 2).Select(i =>
             {
-                var f = Child("Rocket" + i, World, new Vector3(148 + 4 * i, 1, 0)).AddComponent<Firework>();
+                var f = Shown("Rocket" + i, World, new Vector3(148 + 4 * i, 1, 0)).AddComponent<Firework>();
                 f.particle = spark;
                 f.Outside = outside;
                 return f;
@@ -207,11 +200,11 @@ public class PartyTests : GameTest
             var ropePc = GameScene.Prop("BellRope", World, new Vector3(134, 10, 0));
             ropePc.disableMove = true;
             var bell = ropePc.gameObject.AddComponent<Bell>();
-            bell.bell = Child("Bell", World, new Vector3(134, 13, 0));
+            bell.bell = Shown("Bell", World, new Vector3(134, 13, 0));
             bell.time = 1;
             GameScene.Prop("Mic", World, new Vector3(150, 3, 0), TagName.Mic).gameObject.AddComponent<Mic>();
             GameScene.Container("MicStand", World, new Vector3(154, 6, 0), TagName.Mic, new Vector2(1, 1));
-            var arrow = Child("Arrow", World, new Vector3(145, 12, 0), "arrow one").AddComponent<Arrow>();
+            var arrow = Shown("Arrow", World, new Vector3(145, 12, 0), "arrow one").AddComponent<Arrow>();
             arrow.s1 = GameScene.Sprite("arrow one");
             arrow.s2 = GameScene.Sprite("arrow two");
             arrow.wait = 0.5f;
@@ -252,8 +245,8 @@ public class PartyTests : GameTest
     {
         StartParty(() =>
         {
-            var mirror = Child("Mirror", World, new Vector3(150, 10, 0)).AddComponent<Mirror>();
-            mirror.toDisable = Child("Reflection", mirror.transform, Vector3.zero);
+            var mirror = Shown("Mirror", World, new Vector3(150, 10, 0)).AddComponent<Mirror>();
+            mirror.toDisable = Shown("Reflection", mirror.transform, Vector3.zero);
         });
         Host.Frames();
         var reflection = GameObject.Find("World").transform.Find("Mirror/Reflection").gameObject;

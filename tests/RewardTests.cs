@@ -119,8 +119,8 @@ public class GiftTests : GameTest
             dr.coverToHide = Enumerable.Range(0, 6).Select(i => Img("Cover", i).gameObject).ToArray();
             dr.prizeToShow = Enumerable.Range(0, 6).Select(i => { var g = Img("Prize", i).gameObject; g.SetActive(false); return g; }).ToArray();
             dr.Checked = Enumerable.Range(0, 6).Select(i => { var g = Img("Check", i).gameObject; g.SetActive(false); return g; }).ToArray();
-            dr.Day = Host.Sprite("day");
-            dr.Today = Host.Sprite("today");
+            dr.Day = GameScene.Sprite("day");
+            dr.Today = GameScene.Sprite("today");
             dr.Heart = Engine.AsPrefab(GameScene.Prop("RewardHeart", null, Vector3.zero).gameObject);
             dr.Star = Engine.AsPrefab(GameScene.Make("RewardStar", null, Vector3.zero, typeof(SpriteRenderer)));
             dr.bubbles = Canvas.Find("Bubbles").GetComponent<BubbleManager>();

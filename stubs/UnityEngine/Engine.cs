@@ -191,7 +191,7 @@ namespace UnityEngine
         {
             if (building > 0) return;
             var all = new List<MonoBehaviour>();
-            Gather(go.transform, all, nowActive);
+            Gather(go.transform, all);
             foreach (var mb in all)
             {
                 if (mb.destroyed) continue;
@@ -207,12 +207,12 @@ namespace UnityEngine
             }
         }
 
-        static void Gather(Transform t, List<MonoBehaviour> list, bool activating)
+        static void Gather(Transform t, List<MonoBehaviour> list)
         {
             // Children whose own activeSelf is off are not affected.
             if (!t.gameObject.activeSelf) return;
             foreach (var c in t.gameObject.components.ToArray()) if (c is MonoBehaviour mb) list.Add(mb);
-            foreach (var ch in t.children.ToArray()) Gather(ch, list, activating);
+            foreach (var ch in t.children.ToArray()) Gather(ch, list);
         }
 
         internal static void EnabledChanged(Behaviour b, bool value)
