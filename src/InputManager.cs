@@ -134,6 +134,8 @@ namespace Zalmera
 
         /// <summary>
         /// The pickable under the pointer drawn in front: highest sorting order, then nearest z.
+        /// The game makes an object untouchable by switching off its BoxCollider2D, so only a
+        /// pickable whose box is on can be pressed; a hit on any of its colliders counts.
         /// </summary>
         PickController FindTopMost()
         {
@@ -142,7 +144,7 @@ namespace Zalmera
             foreach (var hit in Utilities.Ray2DAll(LayerMask.GetMask("L_PICK")))
             {
                 PickController pc = hit.collider.GetComponentInParent<PickController>();
-                if (pc == null || !pc.enabled)
+                if (pc == null || !pc.enabled || !pc.BoxColliderObj.enabled)
                     continue;
                 int order = pc.MainSprite != null ? pc.MainSprite.sortingOrder : int.MinValue + 1;
                 if (best == null || order > bestOrder || (order == bestOrder && pc.transform.position.z < best.transform.position.z))

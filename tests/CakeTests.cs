@@ -136,6 +136,13 @@ public class CakeTests : GameTest
         Drag(new Vector3(113, 9, 0), new Vector3(104, 6, 0), new Vector3(100, 5.5f, 0));
         Assert.Equal(new Vector3(113, 9, 0), GameObject.Find("TopSlice2").transform.position);
 
+        // Only the top slice can be taken: a tap on the middle one leaves the cake as it was.
+        var mid = cake.mid_pc;
+        Tap(mid.transform.position);
+        Assert.Same(mid, cake.mid_pc);
+        Assert.Same(cake.transform.Find("Slots"), mid.transform.parent);
+        Assert.True(cake.Complete);
+
         // A topping sits on the top slice, and moves down when the top is taken off.
         var heart = GameObject.Find("HeartTopper").transform;
         Drag(new Vector3(95, 12, 0), new Vector3(98, 8, 0), new Vector3(100, 5.5f, 0));

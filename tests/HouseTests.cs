@@ -189,6 +189,8 @@ public class HouseTests : GameTest
         Assert.False(guest.GetComponent<CharController>().enabled);
         Assert.False(guest.GetComponent<BoxCollider2D>().enabled);
         Assert.Equal(5, guest.GetComponent<SpriteRenderer>().sortingOrder);
+        Drag(new Vector3(194, 4, 0), new Vector3(186, 4, 0));
+        Assert.Equal(new Vector3(194, 4, 0), guest.transform.position);
         Tap(new Vector3(192, 6, 0));
         Assert.False(frame.GetComponent<BoxCollider2D>().enabled);
         Host.Wait(0.4f);
