@@ -754,10 +754,11 @@ namespace Zalmera
 
             if (parentContainer != null)
             {
-                // Sitting needs a SittingArea that takes a single object and has no children; any
-                // other container leaves the stance as it is, and no container means standing.
+                // Sitting needs a SittingArea that takes a single object and holds only this
+                // character; any other container leaves the stance as it is, and no container
+                // means standing.
                 if (parentContainer.tag == TagName.SittingArea && !parentContainer.AcceptMultipleObj &&
-                parentContainer.transform.childCount == 0)
+                parentContainer.transform.childCount == 1)
                 {
                     ChangeStance(StanceTypes.SITTING);
                 }

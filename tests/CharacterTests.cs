@@ -26,10 +26,15 @@ public class CharacterTests : GameTest
             Area("Chair", TagName.SittingArea, new Vector3(26, 3, 0));
             var bed = Area("Bed", TagName.SleepingArea, new Vector3(16, 10, 0));
             GameScene.Character("Dad", CharController.CharacterType.DAD, bed.transform, Vector3.zero, GameObject.Find("MenuPosition").transform);
+            var seat = Area("Seat", TagName.SittingArea, new Vector3(30, 3, 0));
+            GameScene.Character("Grandma", CharController.CharacterType.MOM, seat.transform, Vector3.zero, GameObject.Find("MenuPosition").transform);
         });
         var bride = GameObject.Find("Bride").GetComponent<CharController>();
         var dad = GameObject.Find("Dad").GetComponent<CharController>();
         Assert.Equal(Stance.SLEEPING, dad.CurrentStance);
+        var grandma = GameObject.Find("Grandma").GetComponent<CharController>();
+        Assert.Equal(Stance.SITTING, grandma.CurrentStance);
+        Assert.Equal(grandma.Sitting, grandma.GetComponent<PickController>().MainSprite.sprite);
         Assert.Equal(dad.Sleeping, dad.GetComponent<PickController>().MainSprite.sprite);
         Assert.Equal(dad.Hat.sleepOffset, dad.Hat.container.transform.localPosition);
 
