@@ -37,8 +37,17 @@ namespace Zalmera
         public System.Action<MenuLayoutItem> onClicked;
 
         public Animator animator;
+        /// <summary>
+        /// The lock overlay follows the lock state of this item's world object, as
+        /// MenuLayout.AddPrefab sets it.
+        /// </summary>
         private void LockStateChanged(GameObject obj)
         {
+            if (obj == worldObject)
+            {
+                locked.enabled = lockObject.IsLocked;
+                locked.gameObject.SetActive(lockObject.IsLocked);
+            }
         }
 
         void Awake()

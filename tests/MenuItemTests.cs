@@ -112,6 +112,7 @@ public class MenuItemTests : GameTest
         Host.Wait(0.9f);
         Assert.False(teenItem.lockObject.IsLocked);
         Assert.Equal(1, PlayerPrefs.GetInt("Teen"));
+        Assert.False(lockOverlay.gameObject.activeSelf);
         Assert.Equal("X1", MenuCanvas.Instance.StarsAmmount.text);
 
         // Bought, she comes back when her place is seen again and her thumbnail goes; its stars
