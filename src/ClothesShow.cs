@@ -168,8 +168,7 @@ namespace Zalmera
                 box.SetSortingOrderTo(1, "Default");
 
                 // A locked item gets its collider turned off and the unlock button shown at scale
-                // 1; an unlocked item hides the button with scale 0. If the slot is empty, the
-                // button keeps its previous scale.
+                // 1; an unlocked item, like an empty slot, hides the button with scale 0.
                 if (Clothes[Current].big_itm.IsLocked)
                 {
                     StartCoroutine(DisableCol(setup.pc.BoxColliderObj));
@@ -179,6 +178,10 @@ namespace Zalmera
                 {
                     Big_Button.transform.localScale = Vector3.zero;
                 }
+            }
+            else
+            {
+                Big_Button.transform.localScale = Vector3.zero;
             }
             if (Clothes[Current].medium != null)
             {
@@ -206,6 +209,10 @@ namespace Zalmera
                     Medium_Button.transform.localScale = Vector3.zero;
                 }
             }
+            else
+            {
+                Medium_Button.transform.localScale = Vector3.zero;
+            }
             if (Clothes[Current].small != null)
             {
                 Clothes[Current].small.transform.parent = small;
@@ -228,6 +235,10 @@ namespace Zalmera
                     Small_Button.transform.localScale = Vector3.zero;
                 }
 
+            }
+            else
+            {
+                Small_Button.transform.localScale = Vector3.zero;
             }
         }
 
