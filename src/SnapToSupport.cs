@@ -103,7 +103,7 @@ public class SnapToSupport : MonoBehaviour
 
 			// Releasing uses a fixed 0.4 threshold, tighter than the drag preview's Distance.
 			if (d < 0.4f) {
-				// Start calls this handler once, so the first snap is silent.
+				// Only the call from Start is silent: Start clears First once it returns.
 				if (First) {
 					First = false;
 				} else
@@ -187,6 +187,7 @@ public class SnapToSupport : MonoBehaviour
 		pc.OnMouseDown += Down;
 
 		OnMouseUpHandler();
+		First = false;
     }
 }
 }
