@@ -30,13 +30,14 @@ namespace Zalmera
         void PickControllerMouseDown()
         {
             particle.Disable();
+            ex = InputManager.Instance.GetMousePosition;
         }
         Vector3 ex;
         void Drag()
         {
             var current = InputManager.Instance.GetMousePosition;
-            // A pointer jump of more than 0.7 units between drag callbacks counts as a shake. ex
-            // starts at the origin, so the first drag can fire too.
+            // A pointer jump of more than 0.7 units between drag callbacks counts as a shake. A
+            // press starts ex at the pointer, so a basket picked up and held still stays whole.
             if (Vector2.Distance(current, ex) > 0.7f)
             {
                 particle.Play();
