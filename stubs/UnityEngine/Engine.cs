@@ -54,7 +54,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine and timer: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.all.ToArray()) go.destroyed = true;
+            foreach (var go in GameObject.all.ToArray())
+            {
+                go.destroyed = true;
+                foreach (var c in go.components) c.destroyed = true;
+            }
             GameObject.all.Clear();
             coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); startQueue.Clear();
             endOfFrame = null;
