@@ -336,6 +336,7 @@ public static class GameScene
         var filler = canvasGo.AddComponent<AddToLayoutExample>();
         filler.prefab = iconPrefab;
         filler.itemsContainer = layouts[2].ItemsTransform;
+        filler.itemsContainer.gameObject.AddComponent<HorizontalLayoutGroup>().spacing = 10;
         filler.menuScroll = layouts[2].ItemsTransform.parent.GetComponent<MenuLayoutScroll>();
 
         // Gift bar with its seven hearts and the bubbles.

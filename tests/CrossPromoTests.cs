@@ -43,24 +43,19 @@ public class CrossPromoTests : GameTest
         Assert.Equal(new[] { "game_id_7", "game_id_3", "game_id_2", "game_id_1" }, Icons(items));
     }
 
-    static Vector2 OpenGamesAndFindIcon()
-    {
-        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
-        Host.Click(new Vector2(840, 40));
-        Host.Wait(0.7f);
-        var items = MenuCanvas.Instance.GetLayout(MenuLayout.LayoutType.GamesLayout).ItemsTransform;
-        return Host.Center(items.GetChild(0));
-    }
-
     [Fact]
     public void J45_IconOpensInstalledGameElseWarnsOfflineElseGateOrAdToTheStore()
     {
-        StartWithGames(1);
-        var icon = OpenGamesAndFindIcon();
+        var items = StartWithGames(1, 2, 3);
+        ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
+        Host.Click(new Vector2(840, 40));
+        Host.Wait(0.7f);
+        var icon = Host.Center(items.GetChild(2));
 
-        AndroidJavaObject.InstalledPackages.Add("com.other.game1");
-        Host.Click(icon);
-        Assert.Contains("startActivity com.other.game1", Host.Log);
+        // The icons lie in a row: the second one is game 2's.
+        AndroidJavaObject.InstalledPackages.Add("com.other.game2");
+        Host.Click(Host.Center(items.GetChild(1)));
+        Assert.Contains("startActivity com.other.game2", Host.Log);
         AndroidJavaObject.InstalledPackages.Clear();
 
         Application.internetReachability = NetworkReachability.NotReachable;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI module: graphics keep their values (nothing is drawn), Button invokes
-// onClick when clicked through the EventSystem, CanvasScaler scales the canvas to the screen.
+// onClick when clicked through the EventSystem, CanvasScaler scales the canvas to the screen,
+// HorizontalLayoutGroup lays its children in a row.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -128,6 +129,26 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
         public void StopMovement() { velocity = Vector2.zero; }
+    }
+
+    /// <summary>Lays its active children out left to right from its upper left corner, each at
+    /// its own size, spacing apart; redone every frame before drawing, as the canvas does.</summary>
+    public class HorizontalLayoutGroup : MonoBehaviour
+    {
+        public float spacing;
+
+        void LateUpdate()
+        {
+            var area = ((RectTransform)transform).rect;
+            float x = area.xMin;
+            foreach (Transform child in transform)
+            {
+                if (!child.gameObject.activeSelf || !(child is RectTransform r)) continue;
+                var size = r.rect.size;
+                r.localPosition = new Vector3(x + size.x * r.pivot.x, area.yMax - size.y * (1 - r.pivot.y), r.localPosition.z);
+                x += size.x + spacing;
+            }
+        }
     }
 
     public class LayoutElement : MonoBehaviour { public float preferredWidth, preferredHeight; }
