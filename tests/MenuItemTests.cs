@@ -197,6 +197,10 @@ public class MenuViewTests : GameTest
         Assert.Equal("MenuPosition", bride.transform.parent.name);
         Assert.Equal(Vector3.zero, bride.transform.localPosition);
         Assert.True(bride.GetComponent<Rigidbody2D>().isKinematic);
+        // The menu camera sees her there, so she stays out of the Characters layout.
+        Host.Wait(1.5f);
+        Assert.True(bride.activeSelf);
+        Assert.Equal("MenuPosition", bride.transform.parent.name);
 
         // Pressed in the view, she comes out under the finger.
         Host.PressScreen(new Vector2(540, 680));

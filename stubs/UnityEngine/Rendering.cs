@@ -1,6 +1,7 @@
 // Stand-in for Unity's rendering: nothing is drawn. Sprites, textures and renderers keep their
 // values and bounds; the Camera does the orthographic maths; OnBecameVisible and
-// OnBecameInvisible are sent when a renderer's bounds enter or leave the main camera's view.
+// OnBecameInvisible are sent when a renderer's bounds enter the view of any enabled camera or
+// leave the views of all of them.
 using System;
 using System.Linq;
 
@@ -63,14 +64,17 @@ namespace UnityEngine
 
         internal static void CheckVisibility()
         {
-            var cam = Camera.main;
-            if (cam == null) return;
+            var cameras = Camera.allCameras;
+            if (cameras.Length == 0) return;
             foreach (var r in Object.FindObjectsOfType<Renderer>())
             {
                 if (!r.enabled) continue;
                 var b = r.bounds;
-                var v0 = cam.WorldToViewportPoint(b.min); var v1 = cam.WorldToViewportPoint(b.max);
-                bool now = v1.x >= 0 && v0.x <= 1 && v1.y >= 0 && v0.y <= 1;
+                bool now = cameras.Any(cam =>
+                {
+                    var v0 = cam.WorldToViewportPoint(b.min); var v1 = cam.WorldToViewportPoint(b.max);
+                    return v1.x >= 0 && v0.x <= 1 && v1.y >= 0 && v0.y <= 1;
+                });
                 if (r.visible == now) continue;
                 bool first = r.visible == null;
                 r.visible = now;
