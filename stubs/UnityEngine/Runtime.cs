@@ -126,7 +126,9 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get; } = Environment.MachineName.GetHashCode().ToString("x8") + "-zalmera";
+        /// <summary>The same from start to start on one machine.</summary>
+        public static string deviceUniqueIdentifier { get; } =
+            Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
         public static int systemMemorySize { get; set; } = 2048;
         public static int processorCount => Environment.ProcessorCount;
         public static string deviceModel { get; set; } = "stand-in";
