@@ -170,7 +170,7 @@ public static class GameScene
 
     /// <summary>The scene: managers, the camera with MainMenu (x -31 to -9) and the Lobby (x 0 to
     /// 40), the EventSystem, MenuCanvas, Giftbar with BubbleManager, a go-to-scene button, a prop,
-    /// a container that takes it, a floor and a heart spot.</summary>
+    /// a container that takes it, a floor and seven heart spots.</summary>
     public static void Build()
     {
         var gm = Make("GameManager", null, Vector3.zero).AddComponent<GameManager>();
@@ -242,10 +242,15 @@ public static class GameScene
         // A dress that fits mothers and fathers.
         Garment("Dress", world, new Vector3(18, 5, 0), CharController.CharacterType.MOM, CharController.CharacterType.DAD);
 
-        // A heart spot.
-        var heart = Prop("Heart", world, new Vector3(26, 8, 0));
-        var heartItem = heart.gameObject.AddComponent<HeartItem>();
-        heart.gameObject.AddComponent<Clicked>().onClick.AddPersistentListener(heartItem, "StarGo");
+        // Seven heart spots, one for each heart the game hands out: Heart, Heart2 to Heart7.
+        var spots = new[] { new Vector3(26, 8, 0), new Vector3(4, 9, 0), new Vector3(8, 12, 0), new Vector3(16, 10, 0),
+            new Vector3(20, 12, 0), new Vector3(30, 11, 0), new Vector3(34, 8, 0) };
+        for (int i = 0; i < spots.Length; i++)
+        {
+            var heart = Prop(i == 0 ? "Heart" : "Heart" + (i + 1), world, spots[i]);
+            var heartItem = heart.gameObject.AddComponent<HeartItem>();
+            heart.gameObject.AddComponent<Clicked>().onClick.AddPersistentListener(heartItem, "StarGo");
+        }
 
         BuildUI(cam);
     }

@@ -97,7 +97,7 @@ public class CoreJobsTests : GameTest
         Host.Frames(2);
         Assert.NotSame(oldManager, GameManager.Instance);
         Assert.Equal(0, GameManager.Instance.HeartsCollected);
-        Assert.Single(HeartItem.hearts);
+        Assert.Equal(7, HeartItem.hearts.Count);
         Assert.True(GameObject.Find("LockedHat").GetComponent<MenuLockItem>().IsLocked);
         Assert.Equal(1, Host.Count("♪ Remake House v4"));
         Assert.True(GameManager.Instance.WasReseted);
