@@ -104,9 +104,7 @@ public class SnapToSupport : MonoBehaviour
 			// Releasing uses a fixed 0.4 threshold, tighter than the drag preview's Distance.
 			if (d < 0.4f) {
 				// Only the call from Start is silent: Start clears First once it returns.
-				if (First) {
-					First = false;
-				} else
+				if (!First)
 				{
 					SoundManager.Instance.Play(SoundManager.SoundType.Effect, "put outfit hanger back to closet");
 				}
