@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -19,6 +20,15 @@ namespace UnityEngine
         public HideFlags hideFlags { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+
+        /// <summary>Unity throws when the game reaches into a destroyed object; the stand-in's own
+        /// code still may. Called from the member the game used.</summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal void Alive()
+        {
+            if (destroyed && new System.Diagnostics.StackFrame(2).GetMethod()?.DeclaringType?.Assembly != typeof(Object).Assembly)
+                throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -61,6 +71,8 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception { public MissingReferenceException(string m) : base(m) { } }
+
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -74,7 +86,8 @@ namespace UnityEngine
         public bool isStatic;
         string tagValue = "Untagged";
         public string tag { get => tagValue; set => tagValue = value ?? "Untagged"; }
-        public Transform transform { get; private set; }
+        Transform own;
+        public Transform transform { [MethodImpl(MethodImplOptions.NoInlining)] get { Alive(); return own; } private set => own = value; }
         public GameObject gameObject => this;
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
@@ -95,8 +108,10 @@ namespace UnityEngine
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetActive(bool value)
         {
+            Alive();
             if (activeSelfValue == value) return;
             bool before = activeInHierarchy;
             activeSelfValue = value;
@@ -212,9 +227,9 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] GameObject owner;
-        public GameObject gameObject { get => owner; internal set => owner = value; }
-        public Transform transform => gameObject?.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
+        public GameObject gameObject { [MethodImpl(MethodImplOptions.NoInlining)] get { Alive(); return owner; } internal set => owner = value; }
+        public Transform transform { [MethodImpl(MethodImplOptions.NoInlining)] get { Alive(); return owner?.transform; } }
+        public override string name { [MethodImpl(MethodImplOptions.NoInlining)] get { Alive(); return owner.name; } set => owner.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type t) => gameObject.GetComponent(t);
