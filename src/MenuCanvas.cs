@@ -344,7 +344,7 @@ namespace Zalmera
         public void AddItemToLayout(GameObject obj, MenuLayout.LayoutType layoutType, bool wasDropped, float Offset, Transform background = null)
         {
             // Items already listed are not added. Locked items are added too, as locked
-            // thumbnails. obj must carry a MenuLockItem, or AddPrefab's IsLocked read throws.
+            // thumbnails; an obj with no MenuLockItem counts as unlocked.
             MenuLayout lay = GetLayout(layoutType);
 
             if (lay != null)

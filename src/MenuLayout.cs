@@ -303,15 +303,15 @@ namespace Zalmera
                 }
             }
 
+            // itm goes before the nearest item when it is to its left, else right after it; past
+            // the last one it is appended.
             List<MenuLayoutItem> copies = new List<MenuLayoutItem>();
-            for (int i = index; i < layoutItems.Count; i++)
+            for (int i = itm.rect.anchoredPosition.x < layoutItems[index].rect.anchoredPosition.x ? index : index + 1; i < layoutItems.Count; i++)
             {
                 copies.Add(layoutItems[i]);
             }
 
-            // itm goes before the nearest item unless it is to the right of the last one; only
-            // then is it appended.
-            if (itm.rect.anchoredPosition.x < layoutItems[index].rect.anchoredPosition.x || copies.Count > 1)
+            if (copies.Count > 0)
             {
                 for (int i = 0; i < copies.Count; i++)
                 {
@@ -360,8 +360,8 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// Builds a thumbnail from itemPrefab. pointer must carry MenuLockItem: the log does not
-        /// stop the IsLocked read below.
+        /// Builds a thumbnail from itemPrefab. A pointer with no MenuLockItem is logged and gets an
+        /// unlocked thumbnail.
         /// </summary>
         public void AddPrefab(RenderTexture texture, GameObject pointer, bool Snap = true, bool toMouse = false)
         {
@@ -393,7 +393,7 @@ namespace Zalmera
 
             // Child 0 of the item is the lock overlay. It is shown with its stars bar only for
             // locked objects.
-            if (LockedObject.IsLocked)
+            if (LockedObject != null && LockedObject.IsLocked)
             {
                 itm.transform.GetChild(0).GetComponent<Image>().enabled = true;
                 itm.transform.GetChild(0).gameObject.SetActive(true);

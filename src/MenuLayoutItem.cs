@@ -192,6 +192,8 @@ namespace Zalmera
 
             if (Simple)
             {
+                // One click a press: tracking ends here.
+                Track = false;
                 if (onClicked != null)
                 {
                     onClicked(this);
@@ -201,7 +203,7 @@ namespace Zalmera
             }
 
             // Locked items can be pressed and scaled but never dragged out.
-            if (lockObject.IsLocked)
+            if (lockObject != null && lockObject.IsLocked)
             {
                 return;
             }

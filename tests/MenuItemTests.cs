@@ -29,7 +29,12 @@ public class MenuItemTests : GameTest
     [Fact]
     public void J11_J12_CharacterOutOfViewGoesToTheMenuAndIsDraggedBackOut()
     {
-        Host.StartGame();
+        // Two grooms, kept in place at start as the bride is.
+        Host.StartGame(() =>
+        {
+            foreach (var x in new[] { 25, 27 })
+                GameScene.Character("Groom", CharController.CharacterType.DAD, Host.World, new Vector3(x, 4, 0), GameObject.Find("MenuPosition").transform);
+        });
         OpenCharactersInLobby();
         var bride = GameObject.Find("Bride");
         Assert.Empty(Characters.layoutItems);
@@ -66,6 +71,29 @@ public class MenuItemTests : GameTest
         Host.Frames();
         Assert.False(bride.activeSelf);
         Assert.Same(bride, Characters.layoutItems.Single().worldObject);
+
+        // With the two others stored too, she is dropped just right of the first thumbnail and
+        // goes between the two.
+        SwipeTo(1000);
+        Host.Wait(1.5f);
+        Host.PressScreen(Host.Center(Characters.layoutItems.Single(i => i.worldObject == bride).transform));
+        Host.PressScreen(new Vector2(640, 600));
+        Host.Wait(1f);
+        var grooms = Characters.layoutItems.Select(i => i.worldObject).ToList();
+        Assert.Equal(2, grooms.Count);
+        var drop = Vector2.Lerp(Host.Center(Characters.layoutItems[0].transform), Host.Center(Characters.layoutItems[1].transform), 0.25f);
+        Host.PressScreen(drop);
+        Host.ReleaseScreen(drop);
+        Host.Frames();
+        Assert.Equal(new[] { grooms[0], bride, grooms[1] }, Characters.layoutItems.Select(i => i.worldObject));
+
+        // A parentless item is a simple one: a press held off the menu's UI clicks it once.
+        int clicks = 0;
+        new GameObject("SimpleItem", typeof(RectTransform), typeof(Canvas), typeof(Image), typeof(MenuLayoutItem)).GetComponent<MenuLayoutItem>().onClicked += i => clicks++;
+        Host.PressScreen(new Vector2(640, 600));
+        Host.Frames(3);
+        Host.ReleaseScreen(new Vector2(640, 600));
+        Assert.Equal(1, clicks);
     }
 
     [Fact]
@@ -144,7 +172,7 @@ public class MenuViewTests : GameTest
     [Fact]
     public void J13_PushToMenuPutsTheGarmentStandingIntoTheClothesLayoutOnItsBackground()
     {
-        Host.StartGame();
+        Host.StartGame(() => Object.DestroyImmediate(GameScene.Garment("Scarf", Host.World, new Vector3(24, 5, 0), CharController.CharacterType.MOM).GetComponent<MenuLockItem>()));
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
         var dress = GameObject.Find("Dress").GetComponent<ClothSetup>();
         dress.PushToMenu();
@@ -158,6 +186,18 @@ public class MenuViewTests : GameTest
         Assert.Equal(new Vector3(-100, -100, 0), ClothSetup.bigobj.transform.position);
         Assert.Equal(Vector3.zero, ClothSetup.mediumobj.transform.position);
         Assert.Equal(new Vector3(18, 5, 0), dress.transform.position);
+
+        // A garment with no lock item gets an unlocked thumbnail and is dragged back out.
+        var scarf = GameObject.Find("Scarf");
+        scarf.GetComponent<ClothSetup>().PushToMenu();
+        var item = clothes.layoutItems.Single(i => i.worldObject == scarf);
+        Assert.False(item.transform.GetChild(0).gameObject.activeSelf);
+        Host.Click(new Vector2(640, 40));
+        Host.Wait(0.7f);
+        Host.PressScreen(Host.Center(item.transform));
+        Host.PressScreen(new Vector2(640, 600));
+        Assert.True(scarf.activeSelf);
+        Assert.Single(clothes.layoutItems);
     }
 
     [Fact]
