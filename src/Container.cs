@@ -58,10 +58,10 @@ namespace Zalmera {
 
 		public bool Disabled {
 			get {
-				return (_coll.enabled);
+				return (!_coll.enabled);
 			}
 			set {
-				_coll.enabled = value;
+				_coll.enabled = !value;
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace Zalmera {
 		
 			var SimpleSprite = gameObject.GetComponent<SpriteRenderer>();
 
-			if(SimpleSprite != null && SimpleSprite.sprite.name == "solid"
+			if(SimpleSprite != null && SimpleSprite.sprite != null && SimpleSprite.sprite.name == "solid"
 			   && !gameObject.name.Contains("Decoration")){
 				SimpleSprite.material = GameManager.Instance.mat;
 			}
@@ -293,7 +293,9 @@ namespace Zalmera {
 
 			objCollider.enabled = true;
 
+			// The moved object is the one destroyed, even when a later one is already lastPC.
 			if(destroyObj){
+				lastPC = obj.GetComponent<PickController>();
 				DestroyRecivedObj();
 			}
 			

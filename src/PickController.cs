@@ -167,7 +167,7 @@ namespace Zalmera
                 SpriteRenderer[] ss = gameObject.GetComponentsInChildren<SpriteRenderer>();
                 foreach (var s in ss)
                 {
-                    if (s.sprite.name == "solid")
+                    if (s.sprite != null && s.sprite.name == "solid")
                     {
                         if (!s.gameObject.name.Contains("Decoration"))
                         {
@@ -236,9 +236,9 @@ namespace Zalmera
 
                 if (!IsCharacter)
                 {
-                    // The layer is read from the first sprite before the loop changes every sprite
-                    // to S_DRAG.
-                    savelayer = SpritesObj[0].sortingLayerName;
+                    // The layer is read before the loop changes every sprite to S_DRAG: from the
+                    // first sprite, or from the second when the first's order is 0 (see saveorder).
+                    savelayer = SpritesObj[SpritesObj[0].sortingOrder == 0 && SpritesObj.Length > 1 ? 1 : 0].sortingLayerName;
                     foreach (var s in SpritesObj)
                     {
                         s.sortingLayerName = "S_DRAG";
@@ -272,11 +272,13 @@ namespace Zalmera
                 }
                 saveorder = SpritesObj[0].sortingOrder;
                 // A first sprite with order 0 is treated as unset, and the second sprite supplies
-                // both the order and the layer to restore.
+                // both the order and the layer to restore (a character's layer is read here, the
+                // others' above).
                 if (saveorder == 0 && SpritesObj.Length > 1)
                 {
                     saveorder = SpritesObj[1].sortingOrder;
-                    savelayer = SpritesObj[1].sortingLayerName;
+                    if (IsCharacter)
+                        savelayer = SpritesObj[1].sortingLayerName;
                 }
 
                 // While the object is dragged, colliders of containers that do not accept it are

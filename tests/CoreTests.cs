@@ -11,7 +11,7 @@ public class CoreTests : GameTest
     [Fact]
     public void J04_DragAndDropIntoContainer_TapSnapsBack_FreeDropFalls()
     {
-        Host.StartGame();
+        Host.StartGame(() => Host.Shown("Cup Handle", GameObject.Find("Cup").transform, new Vector3(0.4f, 0, 0)).GetComponent<SpriteRenderer>().sortingLayerName = "S_PICK");
         Tap(new Vector3(-20, 6, 0));
         var cup = GameObject.Find("Cup").GetComponent<PickController>();
         var shelf = GameObject.Find("Shelf");
@@ -27,11 +27,13 @@ public class CoreTests : GameTest
         Assert.Same(shelf.transform, cup.transform.parent);
         Assert.Equal(Vector3.zero, cup.transform.localPosition);
 
-        // A tap leaves it where it was, still held by the shelf.
+        // A tap leaves it where it was, still held by the shelf, back on its sorting layer
+        // (read from the handle, as the cup's own order is 0).
         Tap(cup.transform.position);
         Host.Wait(0.5f);
         Assert.Same(shelf.transform, cup.transform.parent);
         Assert.True(cup.RigidbodyObj.isKinematic);
+        Assert.Equal("S_PICK", cup.MainSprite.sortingLayerName);
 
         // Dropped in the air, with no L_FREEZE under it, it is free to fall.
         Host.PressScreen(Pixel(cup.transform.position));

@@ -148,6 +148,11 @@ public class HelperTests : GameTest
             area.GetComponent<BoxCollider2D>().isTrigger = true;
             area.AddComponent<PushoutArea>();
             GameScene.Prop("Box", World, new Vector3(217, 2.5f, 0));
+
+            var shredder = GameScene.Container("Shredder", World, new Vector3(234, 12, 0), (TagName)32, new Vector2(1, 1));
+            shredder.moveAnimation = shredder.destroyObj = shredder.AcceptMultipleObj = true;
+            GameScene.Prop("Letter1", World, new Vector3(230, 12, 0), (TagName)32);
+            GameScene.Prop("Letter2", World, new Vector3(232, 12, 0), (TagName)32);
         });
         var lily = GameObject.Find("Lily").transform;
         Drag(new Vector3(217, 4, 0), new Vector3(217, 8, 0), new Vector3(217, 10, 0));
@@ -191,6 +196,14 @@ public class HelperTests : GameTest
         Physics2D.Land(box.gameObject);
         Assert.Equal(217.24f, box.position.x, 3);
         Assert.True(box.GetComponent<PickController>().onFreezeLayer);
+
+        // Two letters dropped into the shredder one after the other each go at the end of its move.
+        var letters = new[] { GameObject.Find("Letter1"), GameObject.Find("Letter2") };
+        Drag(new Vector3(230, 12, 0), new Vector3(234, 12, 0));
+        Drag(new Vector3(232, 12, 0), new Vector3(234, 12, 0));
+        Assert.True(letters[0] != null && letters[1] != null);
+        Host.Frames(20);
+        Assert.True(letters[0] == null && letters[1] == null);
     }
 
     [Fact]
