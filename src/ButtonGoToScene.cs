@@ -20,6 +20,11 @@ namespace Zalmera
 			pc.OnMouseUp += HandleMouseUp;
 		}
 
+		void OnDestroy()
+		{
+			buttons.Remove(this);
+		}
+
 		public void HandleMouseUp ()
         {
             // Restore runs first. When it returns true the press is consumed, and IsVisible is

@@ -28,12 +28,17 @@ namespace Zalmera
 				EventsManager.Instance.OnLoadScene += SceneChanged;
 		}
 
+		void OnDestroy()
+		{
+			EventsManager.Instance.OnLoadScene -= SceneChanged;
+		}
+
 
 		void SceneChanged(Scene.Type typ)
 		{ 
 			// Skips the work once this object has been destroyed but the handler is still
 			// subscribed.
-			if (gameObject == null)
+			if (this == null)
 				return;
 
 			if (typ == Scene.Type.MainMenu)

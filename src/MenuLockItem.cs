@@ -23,8 +23,8 @@ namespace Zalmera
         bool Default = false;
 
         /// <summary>
-        /// Every item that has woken, kept for a reset and for lookup by name; items are never
-        /// removed from it.
+        /// Every item that has woken, kept for a reset and for lookup by name; a destroyed item
+        /// leaves it.
         /// </summary>
         public static List<MenuLockItem> lockedItems = new List<MenuLockItem>();
         /// <summary>
@@ -156,6 +156,11 @@ namespace Zalmera
         void Start()
         {
             GameManager.Instance.AddLockedItem(this);
+        }
+
+        void OnDestroy()
+        {
+            lockedItems.Remove(this);
         }
 
         public void SetLockState(bool LockItem)

@@ -101,9 +101,11 @@ namespace Zalmera
 
         IEnumerator MainSound()
         {
-            // Holds the menu music until the start jingle has finished.
+            // Holds the menu music until the start jingle has finished, and plays it only if the
+            // main menu is still shown.
             yield return new WaitForSeconds(GameManager.Instance.audioStartMusic.length);
-            currentScene.controller.Play();
+            if (currentScene.currentScene == Scene.Type.MainMenu)
+                currentScene.controller.Play();
         }
 
         public void GoToScene(Scene.Type nextScene)

@@ -23,6 +23,12 @@ namespace Zalmera
             EventsManager.Instance.OnCurrentReleasedObj += this.Dropped;
         }
 
+        void OnDestroy()
+        {
+            EventsManager.Instance.OnCurrentPickedObj -= this.Picked;
+            EventsManager.Instance.OnCurrentReleasedObj -= this.Dropped;
+        }
+
         /// <summary>
         /// Hearts skip the stars refresh that the other currencies call.
         /// </summary>

@@ -57,6 +57,8 @@ public class CoreJobsTests : GameTest
         Host.Wait(0.4f);
         Assert.Equal(Scene.Type.MainMenu, ScreenManager.Instance.SelectedScene);
         Assert.Equal(Vector3.zero, Giftbar.Instance.transform.localScale);
+        // The start jingle ended while in the Lobby: its music was not started a second time.
+        Assert.Equal(1, Host.Count("♪ lobby music"));
     }
 
     [Fact]
@@ -88,7 +90,10 @@ public class CoreJobsTests : GameTest
     [Fact]
     public void J06_ResetButtonClearsProgressPlaysTheRemakeSoundAndReloads()
     {
-        Host.StartGame();
+        // A locked napkin on the main menu, gone once picked.
+        Host.StartGame(() => GameScene.Prop("Napkin", Host.World, new Vector3(-25, 4, 0)).gameObject.AddComponent<DestroyOnPick>().gameObject.AddComponent<MenuLockItem>().IsLocked = true);
+        Tap(new Vector3(-25, 4, 0));
+        Host.Frames();
         GameManager.Instance.HeartsCollected = 3;
         HeartItem.hearts.Add(null);
         GameObject.Find("LockedHat").GetComponent<MenuLockItem>().SetLockState(false);

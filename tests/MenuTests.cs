@@ -60,5 +60,10 @@ public class MenuTests : GameTest
         Host.PressScreen(p);
         Host.ReleaseScreen(p);
         Assert.Equal(Scene.Type.Lobby, ScreenManager.Instance.SelectedScene);
+
+        // A Home button that is gone no longer follows the location changes.
+        Object.Destroy(GameObject.Find("HomeButton"));
+        Host.Frames();
+        ScreenManager.Instance.GoToScene(Scene.Type.MainMenu);
     }
 }
