@@ -207,7 +207,7 @@ namespace Zalmera
             // Progress is saved before the rewards animate. Afterwards LastRecivied equals the new
             // CurrentDay.
             GameManager.Instance.CurrentDay++;
-            GameManager.Instance.LastDay = DateTime.Now.Day;
+            GameManager.Instance.LastDay = (int)DateTime.Today.ToOADate();
             GameManager.Instance.LastRecivied = currentDay + 1;
             SaveManager.Instance.SaveGame();
 
@@ -305,8 +305,8 @@ namespace Zalmera
             if (type != Scene.Type.MainMenu)
             {
                 currentDay = GameManager.Instance.CurrentDay;
-                // Only the day of the month is compared with LastDay.
-                if (DateTime.Now.Day != GameManager.Instance.LastDay && GameManager.Instance.LastRecivied + 1 != currentDay)
+                // LastDay is the date as a day number, so the same day of another month counts.
+                if ((int)DateTime.Today.ToOADate() != GameManager.Instance.LastDay && GameManager.Instance.LastRecivied + 1 != currentDay)
                 {
                     // Past day 6 all rewards are taken, so the popup stays hidden.
                     if (currentDay > 6)

@@ -150,8 +150,7 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// Matches by substring, so the first installed package whose name contains the given id is
-        /// stored for StartPackage.
+        /// The installed package whose name is the given id is stored for StartPackage.
         /// </summary>
         bool checkPackageAppIsPresent(string package)
         {
@@ -167,7 +166,7 @@ namespace Zalmera
             {
                 AndroidJavaObject item = installedPackages.Call<AndroidJavaObject>("get", i);
                 string packageName = item.Get<string>("packageName");
-                if (packageName.Contains(package))
+                if (packageName == package)
                 {
                     devicePackageId = packageName;
                     return true;

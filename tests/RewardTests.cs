@@ -140,7 +140,7 @@ public class GiftTests : GameTest
         Host.Wait(5f);
         Assert.Equal(7, GameManager.Instance.HeartsCollected);
         Assert.Equal(1, GameManager.Instance.CurrentDay);
-        Assert.Equal(System.DateTime.Now.Day, GameManager.Instance.LastDay);
+        Assert.Equal((int)System.DateTime.Today.ToOADate(), GameManager.Instance.LastDay);
         Assert.True(popupT.localScale.x < 0.01f);
         Assert.Contains("KEY_DAY", Utilities.DeserializeObject<Save>(PlayerPrefs.GetString("SAVE")).intDictionary.Where(kv => kv.Value == 1).Select(kv => kv.Key));
 
