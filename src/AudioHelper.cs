@@ -148,7 +148,7 @@ namespace Zalmera
             controller.Play();
             // Waits the clip's full length in scaled time, even when loop is set.
             yield return new WaitForSeconds(clip.length);
-            // A Stop call during the wait sets stoped back to true, which skips onCompleted.
+            // A Stop call during the wait ends this coroutine, which skips onCompleted.
             if(!stoped)
             if (onCompleted != null)
             {
@@ -173,6 +173,8 @@ namespace Zalmera
         }
         public void Stop()
         {
+            // The running play's wait ends too, so it cannot complete a later Play early.
+            StopAllCoroutines();
             stoped = true;
             controller.Stop();
             

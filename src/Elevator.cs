@@ -265,7 +265,8 @@ namespace Zalmera {
                     yield return null;
                 }
             }
-            // OpenDoor toggles, so this opens the upper door only if it is closed.
+            // OpenDoor toggles: a closed upper door opens, an open one closes and sends the car
+            // down.
             StartCoroutine (OpenDoor (upDoor));
             StartCoroutine (CloseDoor (downDoor));
             buttonDown.enabled = false;

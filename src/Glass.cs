@@ -19,10 +19,11 @@ namespace Zalmera {
         /// <summary>
         /// Empties the glass once it has spent more than one second in total over a character
         /// mouth, about 61 frames at 60 fps. The clock restarts on press, on release, and when the
-        /// drag touches no container.
+        /// drag touches no container or another container.
         /// </summary>
         void ContainerOver (Container con) {
             if (con.tag != TagName.CharMouth || ren.sprite == empty) {
+                time = Time.time;
                 return;
             }
             over += Time.time - time;

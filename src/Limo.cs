@@ -148,7 +148,9 @@ namespace Zalmera
             {
                 con.transform.GetChild(con.transform.childCount - 2).gameObject.SetActive(true);
             }
-            obj.GetComponent<CharController>().Hat.container.gameObject.SetActive(true);
+            CharController cont = obj.GetComponent<CharController>();
+            if (cont != null)
+                cont.Hat.container.gameObject.SetActive(true);
         }
 
         /// <summary>

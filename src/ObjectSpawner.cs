@@ -66,9 +66,8 @@ namespace Zalmera
 
             if (SpawnOnTime)
             {
-                // Time.time at Start plus the random wait is used as the Invoke delay, so the
-                // first timed spawn comes later than the spawn gate time.
-                Invoke("HandleMouseDown", time + 0.5f);
+                // The first timed spawn comes half a second after the spawn gate time.
+                Invoke("HandleMouseDown", time - Time.time + 0.5f);
             }
         }
 
@@ -156,6 +155,7 @@ namespace Zalmera
                 return;
             }
 
+            // A touch before the spawn gate time spawns nothing and uses up no spawn.
             if (generateInHand)
             {
                 AttacheToMouse();
@@ -164,9 +164,11 @@ namespace Zalmera
             {
                 GeneratePrefab();
             }
+            else
+            {
+                return;
+            }
 
-            // Spawn count and the prefab index still advance even when the time gate skipped
-            // spawning.
             if(!infiniteStack)
                 nrOfSpawns--;
             objectIndexToGenerated++;

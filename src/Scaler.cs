@@ -28,6 +28,10 @@ namespace Zalmera
                 yield return null;
             }
 
+            // An item taken out or destroyed meanwhile keeps the scale Remove gave it.
+            if (pc == null || pc.transform.parent != transform)
+                yield break;
+
             if (pc.transform.childCount > 0)
             {
                 SpriteRenderer ren = pc.transform.GetChild(0).GetComponent<SpriteRenderer>();

@@ -52,8 +52,8 @@ namespace Zalmera
 
                 Angle = Random.Range(-2f, 2f);
                 // Wiggles while held still, but once the z angle leaves the (-9, 9) range the
-                // rotation snaps back to identity.
-                if (transform.eulerAngles.z < 9 && transform.eulerAngles.z > -9)
+                // rotation snaps back to identity; eulerAngles reads -9 as 351.
+                if (transform.eulerAngles.z < 9 || transform.eulerAngles.z > 351)
                     transform.Rotate(0f, 0f, Angle);
                 else
                     transform.localRotation = Quaternion.identity;

@@ -95,6 +95,7 @@ public class HouseTests : GameTest
             button.box = GameScene.Make("Curb", World, new Vector3(185, 2, 0), typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
             button.box2 = GameScene.Make("Curb2", World, new Vector3(185, 2, 0), typeof(BoxCollider2D)).GetComponent<BoxCollider2D>();
             button.PushInLimo = new[] { aunt };
+            GameScene.Prop("Bouquet", World, new Vector3(192, 8, 0), TagName.SittingArea);
         });
         var limo = GameObject.Find("World").transform.Find("LimoCar").gameObject;
         var aunt = GameObject.Find("World").transform.Find("LimoCar/Seats/Aunt");
@@ -117,6 +118,14 @@ public class HouseTests : GameTest
         Assert.Equal(CharController.StanceTypes.SITTING, groom.CurrentStance);
         Assert.False(groom.Hat.container.gameObject.activeSelf);
         Assert.False(aunt.gameObject.activeSelf);
+
+        // A bouquet put on the seats and taken off again leaves the groom seated.
+        var bouquet = GameObject.Find("Bouquet").transform;
+        Drag(new Vector3(192, 8, 0), new Vector3(189, 6, 0), new Vector3(186.5f, 5.5f, 0));
+        Assert.Equal("Seats", bouquet.parent.name);
+        Drag(new Vector3(186.5f, 5.5f, 0), new Vector3(190, 9, 0));
+        Assert.Null(bouquet.parent);
+        Assert.True(groom.gameObject.activeSelf);
 
         // Door opened, then the limo sent away closes it and drives off.
         Tap(new Vector3(188, 5, 0));

@@ -75,7 +75,7 @@ public class PartyTests : GameTest
         StartParty(() =>
         {
             GameScene.Prop("Bottle", World, new Vector3(146, 3, 0), TagName.Chamapgne).gameObject.AddComponent<Wine>();
-            var glassPc = GameScene.Prop("Glass", World, new Vector3(150, 3, 0), TagName.CharMouth);
+            var glassPc = GameScene.Prop("Glass", World, new Vector3(150, 3, 0), TagName.CharMouth, TagName.Decoration);
             var glass = glassPc.gameObject.AddComponent<Glass>();
             glass.full = GameScene.Sprite("glass full");
             glass.empty = GameScene.Sprite("glass empty");
@@ -85,6 +85,7 @@ public class PartyTests : GameTest
             var food = GameScene.Prop("CakePiece", World, new Vector3(154, 3, 0), TagName.CharMouth).gameObject.AddComponent<FoodItem>();
             food.targetSprite = Shown("Piece", food.transform, Vector3.zero).transform;
             food.spriteStages = new[] { GameScene.Sprite("bitten once"), GameScene.Sprite("bitten twice") };
+            GameScene.Container("Tray", World, new Vector3(146, 8, 0), TagName.Decoration, new Vector2(2, 1));
         });
         var bottle = GameObject.Find("Bottle").GetComponent<PickController>();
         var glass = GameObject.Find("Glass").GetComponent<Glass>();
@@ -102,10 +103,12 @@ public class PartyTests : GameTest
         Assert.Equal(0f, bottle.transform.localEulerAngles.z, 1);
         Host.ReleaseScreen(Pixel(new Vector3(145, 3, 0)));
 
-        // Held at the Groom's mouth for a second, the glass is drunk.
+        // Held at the Groom's mouth for a second, the glass is drunk; time over the tray first
+        // does not count.
         var mouth = new Vector3(140, 5.2f, 0);
         var glassPc = glass.GetComponent<PickController>();
         Host.PressScreen(Pixel(new Vector3(150, 3, 0)));
+        for (int i = 0; i < 90; i++) Host.PressScreen(Pixel(Lifted(new Vector3(146, 8, 0), glassPc)));
         for (int i = 0; i < 40; i++) Host.PressScreen(Pixel(Lifted(mouth, glassPc)));
         Assert.Contains("♪ drinking 2", Host.Log);
         Assert.Equal(glass.full, glass.ren.sprite);

@@ -38,11 +38,6 @@ public class SpawnerTests : GameTest
             soap.spawnOnlyIfEmpty = true;
             soap.generateInThis = dish.transform;
 
-            var clock = Spawner("CookieOven", new Vector3(228, 4, 0), "Cookie");
-            clock.nrOfSpawns = 1;
-            clock.SpawnOnTime = true;
-            clock.WaitToSpawn = new Vector2(1, 1);
-
             var hook = Spawner("BalloonHook", new Vector3(234, 12, 0), "Balloon");
             hook.infiniteStack = true;
             hook.spawnWhenDistoryed = true;
@@ -61,7 +56,14 @@ public class SpawnerTests : GameTest
         Tap(new Vector3(222, 4, 0));
         Assert.Equal(1, dish.childCount);
 
-        // The timed spawn comes by itself, on the freeze layer.
+        // The timed spawn comes by itself, on the freeze layer, its wait after its own start
+        // however long the game has run.
+        Host.Wait(30f);
+        var clock = Spawner("CookieOven", new Vector3(228, 4, 0), "Cookie");
+        clock.nrOfSpawns = 1;
+        clock.SpawnOnTime = true;
+        clock.WaitToSpawn = new Vector2(1, 1);
+        Host.Frames();
         Assert.Null(GameObject.Find("Cookie(Clone)"));
         Host.Wait(1.6f);
         Assert.True(GameObject.Find("Cookie(Clone)").GetComponent<PickController>().onFreezeLayer);
@@ -262,6 +264,17 @@ public class HelperTests : GameTest
         chime.Stop();
         Host.Wait(1.1f);
         Assert.Equal(1, done);
+
+        // Played again half a second after a Stop, it completes a clip's length after that play.
+        chime.Play();
+        chime.Stop();
+        Host.Wait(0.5f);
+        chime.Play();
+        Host.Wait(0.6f);
+        Assert.Equal(1, done);
+        Assert.False(chime.stoped);
+        Host.Wait(0.5f);
+        Assert.Equal(2, done);
     }
 
     [Fact]
