@@ -290,6 +290,11 @@ namespace Zalmera
 
         public void VisChanged(bool visible)
         {
+            // Unity's == reports a destroyed component as null, so a call that arrives after this
+            // character was destroyed stops here, before any lookup on it.
+            if (this == null)
+                return;
+
             var mke = GetComponentInParent<MakeKinematic>();
             // When a MakeKinematic parent has SetLayer set, hide requests are ignored; show
             // requests still go through.
@@ -299,11 +304,6 @@ namespace Zalmera
                 return;
             }
 
-
-            // Unity's == reports a destroyed component as null, so a call that arrives after this
-            // character was destroyed stops here.
-            if (this == null)
-                return;
 
             // A character sitting in a container tagged Characters is left in place for both show
             // and hide.
@@ -502,7 +502,10 @@ namespace Zalmera
                     //the item was added
                     //disable any physics
                     pc.RigidbodyObj.isKinematic = true;
-                    // Returning here skips the rest of the handler, including the drop sound.
+                    // Returning here skips the rest of the handler, including the drop sound, so
+                    // the press enlargement is undone first.
+                    transform.GetChild(0).localScale = new Vector3(1f, 1f, 1f);
+                    transform.localScale = new Vector3(1f, 1f, 1f);
                     return;
                 }
                 else

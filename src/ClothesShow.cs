@@ -348,9 +348,9 @@ namespace Zalmera
         }
 
         /// <summary>
-        /// id selects the size: 0 big, 1 medium, 2 small. Puts obj into the first circle with that
-        /// slot empty and jumps there. If no circle has room, or id is any other value, obj is not
-        /// stored and the current circle is reloaded.
+        /// id selects the size: 0 big, 1 medium, 2 small. Puts obj, with its lock item, into the
+        /// first circle with that slot empty and jumps there. If no circle has room, or id is any
+        /// other value, obj is not stored and the current circle is reloaded.
         /// </summary>
         public void Add(byte id, GameObject obj)
         {
@@ -364,18 +364,21 @@ namespace Zalmera
                 if (id == 0 && current.big == null)
                 {
                     current.big = obj;
+                    current.big_itm = obj.GetComponent<MenuLockItem>();
                     Current = i;
                     break;
                 }
                 else if (id == 1 && current.medium == null)
                 {
                     current.medium = obj;
+                    current.medium_itm = obj.GetComponent<MenuLockItem>();
                     Current = i;
                     break;
                 }
                 else if (id == 2 && current.small == null)
                 {
                     current.small = obj;
+                    current.small_itm = obj.GetComponent<MenuLockItem>();
                     Current = i;
                     break;
                 }

@@ -120,10 +120,11 @@ namespace Zalmera {
 					}
 				}
 			} else {
-				// Without a character there is no compatibility check, and the previous garment is
-				// folded but not discarded from the container.
+				// Without a character there is no compatibility check; the previous garment is
+				// folded and discarded from the container.
 				if (current_outfit != null) {
 					current_outfit.FoldedSetup(ren.sortingOrder);
+					container.Discard(current_outfit.gameObject.GetComponent<PickController>());
 
 					//Drop
 					if (removeAnim) {

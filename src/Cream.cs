@@ -31,7 +31,7 @@ namespace Zalmera
                 // The z nudge grows with local y. For example y = 2 gives 0.002, and y = -1 gives
                 // -0.001, which is flipped to 0.001.
                 var value = 0.001f * o.transform.localPosition.y;
-                if (value < 0.00025f)
+                if (value < 0f)
                 {
                     value *= -1f;
                 }

@@ -33,7 +33,7 @@ namespace Zalmera
         {
             foreach (var ren in renderers)
             {
-                ren.transform.position = new Vector3(ren.transform.position.x, ren.transform.position.y, zets[0] - 0.02f);
+                ren.transform.position = new Vector3(ren.transform.position.x, ren.transform.position.y, zets[0]);
                 zets.RemoveAt(0);
                 // An alpha of 0 hides the preview.
                 ren.color = new Color(0, 0, 0, 0);

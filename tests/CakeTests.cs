@@ -163,6 +163,7 @@ public class CakeTests : GameTest
         StartShop();
         Drag(new Vector3(110, 3, 0), new Vector3(104, 5, 0), new Vector3(100, 5.5f, 0));
         var spot = GameObject.Find("BottomSlice Spot").GetComponent<SpriteRenderer>();
+        float z = spot.transform.position.z;
 
         Host.PressScreen(Pixel(new Vector3(95, 3, 0)));
         Assert.Equal("StarDecoration", spot.sprite.name);
@@ -170,6 +171,7 @@ public class CakeTests : GameTest
         Host.PressScreen(Pixel(new Vector3(95, 6, 0)));
         Host.ReleaseScreen(Pixel(new Vector3(95, 6, 0)));
         Assert.Equal(0f, spot.color.a);
+        Assert.Equal(z, spot.transform.position.z, 4);
 
         // The piping bag drops cream every quarter second over the free spot, then goes home.
         var free = GameObject.Find("BottomSlice FreeSpot").transform;

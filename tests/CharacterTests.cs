@@ -150,6 +150,13 @@ public class HandsAndClothesTests : GameTest
         {
             GameScene.Garment("Suit", World, new Vector3(12, 3, 0), CharController.CharacterType.MOM, CharController.CharacterType.DAD);
             GameScene.Garment("KidShirt", World, new Vector3(28, 3, 0), CharController.CharacterType.BOY);
+            GameScene.Garment("Apron", World, new Vector3(30, 3, 0), CharController.CharacterType.MOM);
+            var mannequin = GameScene.Prop("Mannequin", World, new Vector3(27, 13, 0));
+            mannequin.disableMove = true;
+            var slot = GameScene.Container("Mannequin Outfit", mannequin.transform, Vector3.zero, GameScene.OutfitTag, new Vector2(1.5f, 2));
+            slot.AcceptMultipleObj = true;
+            slot.gameObject.AddComponent<SpriteRenderer>().sprite = GameScene.Sprite("mannequin slot");
+            slot.gameObject.AddComponent<Clothing>();
         });
         var bride = GameObject.Find("Bride").GetComponent<CharController>();
         var groom = GameObject.Find("Groom").GetComponent<CharController>();
@@ -187,6 +194,15 @@ public class HandsAndClothesTests : GameTest
         Drag(shirt.transform.position, new Vector3(20, 12, 0));
         Assert.True(shirt.foldedObject.obj.activeSelf);
         Assert.False(shirt.hangedObject.obj.activeSelf);
+
+        // A mannequin takes any garment; the next one it is given puts the first off.
+        var mannequin = GameObject.Find("Mannequin Outfit").transform;
+        Drag(shirt.transform.position, new Vector3(24, 12, 0), new Vector3(27, 13, 0));
+        Assert.Same(mannequin, shirt.transform.parent);
+        Drag(new Vector3(30, 3, 0), new Vector3(28, 8, 0), new Vector3(27, 13, 0));
+        Assert.Equal("Apron", mannequin.GetChild(0).name);
+        Assert.Equal(1, mannequin.childCount);
+        Assert.True(shirt.foldedObject.obj.activeSelf);
     }
 }
 
@@ -291,6 +307,7 @@ public class WardrobeTests : GameTest
             prev.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(unlock.boys, "Previous");
             var unlockBig = GameScene.MakeUI("UnlockBigButton", canvas, new Vector2(500, 0), new Vector2(80, 80), typeof(UnityEngine.UI.Image), typeof(UnityEngine.UI.Button));
             unlockBig.GetComponent<UnityEngine.UI.Button>().onClick.AddPersistentListener(unlock.boys, "UnlockBig");
+            GameScene.Garment("Locked Coat", World, new Vector3(30, 5, 0), CharController.CharacterType.DAD).GetComponent<MenuLockItem>().IsLocked = true;
         });
         ScreenManager.Instance.GoToScene(Scene.Type.Lobby);
         Host.Frames(4);
@@ -335,5 +352,17 @@ public class WardrobeTests : GameTest
         Host.Click(new Vector2(140, 680));
         Host.Wait(1f);
         Assert.Equal(0, boys.hat.childCount);
+
+        // With the gate answered, a garment given to the rack fills the slot the player emptied,
+        // with its own lock.
+        Host.Click(Host.Center(GameObject.Find("AnswerA").transform));
+        var medium0 = boys.medium.GetChild(0);
+        Host.PressScreen(Pixel(medium0.position + new Vector3(0, 0.8f, 0)));
+        Host.PressScreen(Pixel(new Vector3(16, 12, 0)));
+        Host.ReleaseScreen(Pixel(new Vector3(16, 12, 0)));
+        var coat = GameObject.Find("Locked Coat");
+        boys.Add(1, coat);
+        Assert.Same(coat.transform, boys.medium.GetChild(0));
+        Assert.Equal(Vector3.one, boys.Medium_Button.transform.localScale);
     }
 }
