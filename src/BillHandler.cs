@@ -18,7 +18,7 @@ namespace Zalmera
             // otherwise reuse the existing child.
             if (transform.childCount == 0)
             {
-                GameObject tmp = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
+                GameObject tmp = Instantiate(prefab, transform.position, Quaternion.identity);
                 container.Receive(tmp.GetComponent<PickController>());
                 tmp.GetComponent<Bill>().Move();
             }

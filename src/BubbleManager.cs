@@ -132,7 +132,7 @@ namespace Zalmera
 
 						SoundManager.Instance.Play (SoundManager.SoundType.Effect, "choose surprise present");
 
-						go = (GameObject)Instantiate (objects [c].obj, pos.position, Quaternion.identity);
+						go = Instantiate (objects [c].obj, pos.position, Quaternion.identity);
 						pushup (go, pos);
 			
 			StarItem t = go.GetComponent<StarItem>();
@@ -152,7 +152,7 @@ namespace Zalmera
 				{
 					if(p.ob == objects[c].obj)
 					{
-						GameObject par = Instantiate(Particles) as GameObject;
+						GameObject par = Instantiate(Particles);
 						par.transform.parent = go.transform;
 						par.transform.localPosition = Vector3.zero;
 						p.Bring(go, objects[c].obj);
@@ -180,7 +180,7 @@ namespace Zalmera
 
 				SoundManager.Instance.Play (SoundManager.SoundType.Effect, "Open Fish Tank Prize 1");
 
-					unu = (GameObject) Instantiate(objects[iunu].obj, obj_one.transform.position, Quaternion.identity);
+					unu = Instantiate(objects[iunu].obj, obj_one.transform.position, Quaternion.identity);
 
 				pushup(unu, obj_one.transform);
 
@@ -193,7 +193,7 @@ namespace Zalmera
 
 					SoundManager.Instance.Play (SoundManager.SoundType.Effect, "Open Fish Tank Prize 2");
 
-				doi = (GameObject) Instantiate(objects[idoi].obj, obj_two.transform.position, Quaternion.identity);
+				doi = Instantiate(objects[idoi].obj, obj_two.transform.position, Quaternion.identity);
 
 				pushup(doi, obj_two.transform);
 
@@ -205,7 +205,7 @@ namespace Zalmera
 				
 					SoundManager.Instance.Play (SoundManager.SoundType.Effect, "Open Fish Tank Prize 3");
 
-					trei = (GameObject) Instantiate(objects[itrei].obj, obj_three.transform.position, Quaternion.identity);
+					trei = Instantiate(objects[itrei].obj, obj_three.transform.position, Quaternion.identity);
 
 				pushup(trei, obj_three.transform);
 					
@@ -235,7 +235,7 @@ namespace Zalmera
 						{
 							if(p.ob == objects[iunu].obj)
 							{
-								GameObject par = Instantiate(Particles) as GameObject;
+								GameObject par = Instantiate(Particles);
 								par.transform.parent = unu.transform;
 								par.transform.localPosition = Vector3.zero;
 
@@ -278,7 +278,7 @@ namespace Zalmera
 						{
 							if(p.ob == objects[idoi].obj)
 							{
-								GameObject par = Instantiate(Particles) as GameObject;
+								GameObject par = Instantiate(Particles);
 								par.transform.parent = doi.transform;
 								par.transform.localPosition = Vector3.zero;
 
@@ -318,7 +318,7 @@ namespace Zalmera
 						{
 							if(p.ob == objects[itrei].obj)
 							{
-								GameObject par = Instantiate(Particles) as GameObject;
+								GameObject par = Instantiate(Particles);
 								par.transform.parent = trei.transform;
 								par.transform.localPosition = Vector3.zero;
 

@@ -77,7 +77,7 @@ namespace Zalmera
             // OnReceivedObject for the new cake.
             if (setup == null)
             {
-                GameObject tmp = (GameObject)Instantiate(prefab, transform.position, Quaternion.identity);
+                GameObject tmp = Instantiate(prefab, transform.position, Quaternion.identity);
                 container.Receive(tmp.GetComponent<PickController>());
                 StartCoroutine(wait(tmp));
             }

@@ -56,7 +56,7 @@ namespace Zalmera
 
             // Every drop, slice or topping, takes the bottom tier's sorting order on the "S_PICK"
             // layer.
-            pc.GetComponent<PickController>().SetSortingOrderTo(bot.GetComponent<SpriteRenderer>().sortingOrder, "S_PICK");
+            pc.SetSortingOrderTo(bot.GetComponent<SpriteRenderer>().sortingOrder, "S_PICK");
             if (pc.name.Contains("Heart"))
             {
                 // A topping dropped with no slice on the cake has nothing to sit on, so it is sent

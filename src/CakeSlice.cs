@@ -98,7 +98,7 @@ namespace Zalmera
         void Start()
         {
             // Keeps an inactive copy of the slice as it is at Start, placed at its start position.
-            prefab = Instantiate(gameObject, transform.position, Quaternion.identity) as GameObject;
+            prefab = Instantiate(gameObject, transform.position, Quaternion.identity);
             prefab.SetActive(false);
             initialPos = transform.position;
             initialParent = transform.parent;

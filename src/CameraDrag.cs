@@ -190,7 +190,7 @@ namespace Zalmera
 										if(inside && Input.GetMouseButtonUp(0))
 
 									{
-									if(InputManager.Instance.TopMost != null && InputManager.Instance.TopMost is PickController)
+									if(InputManager.Instance.TopMost != null)
 									{
 										PickController p = InputManager.Instance.TopMost;
 										if(p.IsCharacter)

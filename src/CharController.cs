@@ -245,7 +245,7 @@ namespace Zalmera
             if (!isDummy && visibilityPrefab != null)
             {
                 //dynamically generate visible preview with animations
-                visibilityObject = (Instantiate(this.visibilityPrefab, transform.position, Quaternion.identity) as GameObject).GetComponent<Visibiliti>();
+                visibilityObject = Instantiate(this.visibilityPrefab, transform.position, Quaternion.identity).GetComponent<Visibiliti>();
                 visibilityObject.transform.parent = transform;
 
                 visibilityObject.OnVisibility += VisChanged;

@@ -408,19 +408,19 @@ namespace Zalmera
             yield return null;
             foreach (var circle in Clothes)
             {
-                circle.big = Instantiate(circle.big, new Vector3(0f, -100f), Quaternion.identity) as GameObject;
+                circle.big = Instantiate(circle.big, new Vector3(0f, -100f), Quaternion.identity);
                 circle.big_itm = circle.big.GetComponent<MenuLockItem>();
                 PickController pc = circle.big.GetComponent<PickController>();
                 pc.SetSortingOrderTo(1, "S_PICK");
                 pc.RigidbodyObj.isKinematic = true;
 
-                circle.medium = Instantiate(circle.medium, new Vector3(0f, -100f), Quaternion.identity) as GameObject;
+                circle.medium = Instantiate(circle.medium, new Vector3(0f, -100f), Quaternion.identity);
                 circle.medium_itm = circle.medium.GetComponent<MenuLockItem>();
                 pc = circle.medium.GetComponent<PickController>();
                 pc.SetSortingOrderTo(1, "S_PICK");
                 pc.RigidbodyObj.isKinematic = true;
 
-                circle.small = Instantiate(circle.small, new Vector3(0f, -100f), Quaternion.identity) as GameObject;
+                circle.small = Instantiate(circle.small, new Vector3(0f, -100f), Quaternion.identity);
                 circle.small_itm = circle.small.GetComponent<MenuLockItem>();
                 pc = circle.small.GetComponent<PickController>();
                 pc.SetSortingOrderTo(1, "S_PICK");
@@ -428,7 +428,7 @@ namespace Zalmera
 
                 if (circle.HatPlace != null)
                 {
-                    circle.HatPlace = Instantiate(circle.HatPlace, new Vector3(0f, -100f), Quaternion.identity) as GameObject;
+                    circle.HatPlace = Instantiate(circle.HatPlace, new Vector3(0f, -100f), Quaternion.identity);
                 }
                 
                 // Locked items lose their collider so they cannot be picked up.

@@ -186,7 +186,7 @@ namespace Zalmera {
 			float polyBase = 0f;
 
 			if(CalcFromBase){
-				polyBase = -pc.GetComponent<PickController>().PolyCollBasePoint;
+				polyBase = -pc.PolyCollBasePoint;
 			}
 
 			if(goToAnchorX){

@@ -26,7 +26,7 @@ namespace Zalmera
             last = Time.time;
             if (Add > 0.25f)
             {
-                var o = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
+                var o = Instantiate(prefab, transform.position, Quaternion.identity);
                 con.Receive(o.GetComponent<PickController>());
                 // The z nudge grows with local y. For example y = 2 gives 0.002, and y = -1 gives
                 // -0.001, which is flipped to 0.001.

@@ -142,7 +142,7 @@ namespace Zalmera
         IEnumerator HeartToBar(Vector3 pos)
         {
 
-            GameObject ob = (GameObject)Instantiate((UnityEngine.Object)this.Heart, DayImages[currentDay].transform.position, Quaternion.identity);
+            GameObject ob = Instantiate(this.Heart, DayImages[currentDay].transform.position, Quaternion.identity);
             ob.SetActive(true);
             Giftbar.Instance.Show();
 
@@ -172,7 +172,7 @@ namespace Zalmera
 
         IEnumerator StarToBar(Vector3 START)
         {
-            GameObject ob = (GameObject)Instantiate((UnityEngine.Object)this.Star, DayImages[currentDay].transform.position, Quaternion.identity);
+            GameObject ob = Instantiate(this.Star, DayImages[currentDay].transform.position, Quaternion.identity);
             ob.SetActive(true);
             SpriteRenderer ren = ob.GetComponentInChildren<SpriteRenderer>();
             ren.sortingOrder = 1011;
@@ -290,7 +290,7 @@ namespace Zalmera
         void UnlockCharacter()
         {
             // The bubble burst and the unlocked character share the fixed point (8, 3.5).
-            var BUBBLE = (GameObject)GameObject.Instantiate(bubbles.Particles);
+            var BUBBLE = GameObject.Instantiate(bubbles.Particles);
             BUBBLE.transform.position = new Vector3(8, 3.5f, 0);
             chUnlock.transform.position = new Vector3(8, 3.5f, 0);
             chUnlock.visibilityObject.transform.position = new Vector3(8, 3.5f, 0);

@@ -42,7 +42,7 @@ public class Firework : MonoBehaviour {
 			yield return null;
 		}
 
-		ob = (GameObject)Instantiate (particle, transform.position, Quaternion.identity);
+		ob = Instantiate (particle, transform.position, Quaternion.identity);
 		Destroy (ob, 5f);
 		transform.localScale = new Vector3 (1, 1, 1);
 		transform.position = startPos;

@@ -47,7 +47,7 @@ namespace Zalmera
         {
             // Built inactive far below the scene at y = -500. Awake runs before Start, so Swap
             // always has a gift.
-            gift = Instantiate(prefab, new Vector3(0, -500, 0), Quaternion.identity) as GameObject;
+            gift = Instantiate(prefab, new Vector3(0, -500, 0), Quaternion.identity);
             gift.SetActive(false);
             Help.FillComponent(gameObject, ref pc);
         }

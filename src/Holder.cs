@@ -23,7 +23,7 @@ namespace Zalmera {
             HoverTime += Time.time - time;
             time = Time.time;
             if (HoverTime > 0.5f) {
-                GameObject ob = (GameObject)Instantiate (Prefab, instantiatePos.position, Quaternion.identity);
+                GameObject ob = Instantiate (Prefab, instantiatePos.position, Quaternion.identity);
                 ob.transform.parent = instantiatePos;
                 // Nudged toward the camera so the item draws in front of the holder.
                 ob.transform.Translate(0,0,-0.002f);

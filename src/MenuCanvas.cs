@@ -99,7 +99,7 @@ namespace Zalmera
             if (small_prefab != null)
                 if (ClothSetup.smallobj == null)
                 {
-                    ClothSetup.smallobj = (GameObject)Instantiate(small_prefab, Vector3.zero, Quaternion.identity);
+                    ClothSetup.smallobj = Instantiate(small_prefab, Vector3.zero, Quaternion.identity);
                     // The shared objects start inactive, so they stay hidden until something else
                     // turns them on.
                     ClothSetup.smallobj.SetActive(false);
@@ -107,13 +107,13 @@ namespace Zalmera
             if (medium_prefab != null)
                 if (ClothSetup.mediumobj == null)
                 {
-                    ClothSetup.mediumobj = (GameObject)Instantiate(medium_prefab, Vector3.zero, Quaternion.identity);
+                    ClothSetup.mediumobj = Instantiate(medium_prefab, Vector3.zero, Quaternion.identity);
                     ClothSetup.mediumobj.SetActive(false);
                 }
             if (big_prefab != null)
                 if (ClothSetup.bigobj == null)
                 {
-                    ClothSetup.bigobj = (GameObject)Instantiate(big_prefab, Vector3.zero, Quaternion.identity);
+                    ClothSetup.bigobj = Instantiate(big_prefab, Vector3.zero, Quaternion.identity);
                     ClothSetup.bigobj.SetActive(false);
                 }
 

@@ -368,7 +368,7 @@ namespace Zalmera
             if (layoutType == LayoutType.GamesLayout)
                 return;
 
-            GameObject obj = Instantiate(itemPrefab, ItemsTransform.position, Quaternion.identity) as GameObject;
+            GameObject obj = Instantiate(itemPrefab, ItemsTransform.position, Quaternion.identity);
 
             //tell the raw image about the texture
             obj.GetComponentInChildren<RawImage>().texture = texture;

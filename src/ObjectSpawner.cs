@@ -235,7 +235,7 @@ namespace Zalmera
                 objectIndexToGenerated = Random.Range(0, prefabToSpawn.Length);
             }
 
-            spawnedObj = (GameObject)Instantiate(prefabToSpawn[objectIndexToGenerated].gameObject, transform.position, transform.rotation);
+            spawnedObj = Instantiate(prefabToSpawn[objectIndexToGenerated].gameObject, transform.position, transform.rotation);
             
             //sorting
             var spriteRend= transform.GetComponent<SpriteRenderer>();

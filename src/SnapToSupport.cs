@@ -128,7 +128,7 @@ public class SnapToSupport : MonoBehaviour
 				var d1 = Vector3.Distance (support.end.position, support.start.position);
 				var d2 = Vector3.Distance (support.start.position, closest_point);
 
-				var f = (int)Mathf.Lerp ((float)support.start_order, (float)support.end_order,d2 / d1);
+				var f = (int)Mathf.Lerp (support.start_order, support.end_order,d2 / d1);
 
 				var spr = gameObject.GetComponentsInChildren<SpriteRenderer> ();
 
