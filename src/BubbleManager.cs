@@ -119,11 +119,7 @@ namespace Zalmera
 		public void GetOneGift(Transform pos)
 		{
 
-						int c = 0;
-
-						GameObject go;
-
-						c = Random.Range (0, objects.Count);
+						int c = Random.Range (0, objects.Count);
 						// Re-rolls until c differs from the prizes shown in slots one and two. -1
 						// means the slot is empty.
 						while ((idoi != -1 && idoi == c) || (iunu != -1 && iunu == c)) {
@@ -132,7 +128,7 @@ namespace Zalmera
 
 						SoundManager.Instance.Play (SoundManager.SoundType.Effect, "choose surprise present");
 
-						go = Instantiate (objects [c].obj, pos.position, Quaternion.identity);
+						GameObject go = Instantiate (objects [c].obj, pos.position, Quaternion.identity);
 						pushup (go, pos);
 			
 			StarItem t = go.GetComponent<StarItem>();

@@ -149,8 +149,7 @@ namespace Zalmera
         {
             if (Clothes[Current].HatPlace != null)
             {
-                PickController box;
-                box = Clothes[Current].HatPlace.GetComponent<PickController>();
+                PickController box = Clothes[Current].HatPlace.GetComponent<PickController>();
                 hatCon.Receive(Clothes[Current].HatPlace.GetComponent<PickController>());
                 
                 box.SetSortingOrderTo(1, "Default");
@@ -161,8 +160,7 @@ namespace Zalmera
                 Clothes[Current].big.transform.localPosition = Vector3.zero;
                 ClothSetup setup = Clothes[Current].big.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box;
-                box = Clothes[Current].big.GetComponent<PickController>();
+                PickController box = Clothes[Current].big.GetComponent<PickController>();
                 bigCon.Receive(Clothes[Current].big.GetComponent<PickController>());
                 
                 box.SetSortingOrderTo(1, "Default");
@@ -190,8 +188,7 @@ namespace Zalmera
 
                 ClothSetup setup = Clothes[Current].medium.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box;
-                box = Clothes[Current].medium.GetComponent<PickController>();
+                PickController box = Clothes[Current].medium.GetComponent<PickController>();
                 mediumCon.Receive(Clothes[Current].medium.GetComponent<PickController>());
                 box.SetSortingOrderTo(1, "Default");
                 
@@ -219,8 +216,7 @@ namespace Zalmera
                 Clothes[Current].small.transform.localPosition = Vector3.zero;
                 ClothSetup setup = Clothes[Current].small.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box;
-                box = Clothes[Current].small.GetComponent<PickController>();
+                PickController box = Clothes[Current].small.GetComponent<PickController>();
                 smallCon.Receive(box);
                 
                 box.SetSortingOrderTo(1, "Default");

@@ -5,8 +5,7 @@ namespace Zalmera{
 		public Container con;
 		private void OnCollisionEnter2D (Collision2D col) {
 
-			GameObject obj = col.gameObject;
-			PickController pick = obj.GetComponent<PickController>();
+			PickController pick = col.gameObject.GetComponent<PickController>();
 
 			// The hitting object must carry a PickController. Characters pass through and fall
 			// freely; anything else goes into the container.

@@ -37,8 +37,7 @@ namespace Zalmera{
 				ob.SetActive(false);
 			else{
 				foreach(SpriteRenderer ren in rend){
-					int _rand = Random.Range(0,2);
-					if(_rand == 1){
+					if(Random.Range(0,2) == 1){
 						ren.enabled = true;
 						ren.color = new Color(Random.Range(0.2f,1f),Random.Range(0.2f,1f),Random.Range(0.2f,1f));
 					}

@@ -26,7 +26,6 @@ public static class Help {
 				break;
 		}
 		if (obj == null) {
-			System.Type type = typeof(T);
 			return false;
 		}
 		return true;

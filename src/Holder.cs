@@ -47,8 +47,7 @@ namespace Zalmera {
             time = Time.time;
             HoverTime = 0;
             if (instantiatePos.childCount > 0) {
-                var one = instantiatePos.GetChild (0);
-                var ob = one.gameObject;
+                var ob = instantiatePos.GetChild (0).gameObject;
                 ob.GetComponent<Rigidbody2D> ().isKinematic = true;
                 var obpc = ob.GetComponent<PickController> ();
                 var order = gameObject.GetComponent<SpriteRenderer>().sortingOrder;

@@ -33,8 +33,7 @@ namespace Zalmera
 
         private void OnCollisionEnter2D(Collision2D col)
         {
-            GameObject obj = col.gameObject;
-            PickController pc = obj.GetComponent<PickController>();
+            PickController pc = col.gameObject.GetComponent<PickController>();
             if (pc != null)
             {
                 pc.RigidbodyObj.isKinematic = true;

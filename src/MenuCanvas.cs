@@ -218,10 +218,9 @@ namespace Zalmera
                     bonusHeight = Mathf.Lerp(menuHeight, 0, progress);
                 }
 
-                Vector3 unchangeable = ScreenManager.Instance.transform.position;
                 // Only y is animated. x is copied from the live position on every frame so
                 // horizontal moves made elsewhere are kept.
-                Start.x = Stop.x = unchangeable.x;
+                Start.x = Stop.x = ScreenManager.Instance.transform.position.x;
 
                 ScreenManager.Instance.transform.position = Vector3.Lerp(Start, Stop, progress);
                 yield return null;
@@ -577,8 +576,6 @@ namespace Zalmera
         {
             if (!CanPressButton())
                 return;
-
-            MenuLayout layout = getActiveLayout();
 
             StartCoroutine(WaitForLayoutClose());
         } 

@@ -167,8 +167,7 @@ namespace Zalmera
 
             // With 3 items, ItemWidth 190 and spacing 10: 570 + 20 + 95 = 685. ItemWidth / 2 is
             // integer division.
-            float width = ((layoutItems.Count * ItemWidth) + (SpaceBetwen * (layoutItems.Count - 1))) + (ItemWidth / 2);
-            return width;
+            return ((layoutItems.Count * ItemWidth) + (SpaceBetwen * (layoutItems.Count - 1))) + (ItemWidth / 2);
         }
 
         /// <summary>

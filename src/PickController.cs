@@ -332,7 +332,6 @@ namespace Zalmera
                     fingerOffset = Mathf.Clamp(fingerOffset + Time.deltaTime * 10f, 0f, pickupOffset);
 
                 Vector2 pos = Utilities.MousePosition;
-                Vector2 collPoint = ((Vector2)PolyColliderObj.bounds.center) - new Vector2(0f, PolyColliderObj.bounds.extents.y);
 
                 MoveObject(pos.x, pos.y);
                 if (IsCharacter)
@@ -737,16 +736,12 @@ namespace Zalmera
         /// </summary>
         Vector3 MoveBetweenBounds(float moveX, float moveY)
         {
-            float minX = transform.position.x + spritesBound.x;
-            float minY = transform.position.y + spritesBound.w;
-            float maxX = transform.position.x + spritesBound.y;
-            float maxY = transform.position.y + spritesBound.z;
             float costenformayhem = 0f;
             if (!IsCharacter)
             {
                 costenformayhem = MenuCanvas.bonusHeight;
             }
-            Vector3 moveTo = new Vector3(Mathf.Clamp(moveX
+            return new Vector3(Mathf.Clamp(moveX
                 , Camera2D.Instance.TopLeft.x - spritesBound.y
                 , Camera2D.Instance.TopRight.x - spritesBound.x)
                 ,
@@ -754,8 +749,6 @@ namespace Zalmera
                 , Camera2D.Instance.BottomLeft.y + costenformayhem - spritesBound.w
                 , Camera2D.Instance.TopLeft.y - spritesBound.z)
                 , 0f);
-
-            return moveTo;
         }
 
         private void OnEnable()
@@ -831,8 +824,7 @@ namespace Zalmera
             float maxDistY = bound.w - transform.position.y;
             float minDistX = bound.x - transform.position.x;
             float maxDistX = bound.z - transform.position.x;
-            Vector4 local = new Vector4(minDistX, maxDistX, minDistY, maxDistY);
-            return local;
+            return new Vector4(minDistX, maxDistX, minDistY, maxDistY);
         }
 
         void SetCollidersState(bool state)

@@ -132,9 +132,8 @@ namespace Zalmera
                     navigator = sc.Navigator;
                     // Lerp at 0.5 is the midpoint of the allowed camera range, so the first visit
                     // starts centred between Left and Right.
-                    float change_x = Mathf.Lerp(sc.Left.position.x + GetComponent<Camera2D>().Width / 2f + 0.01f,
+                    newNavigatorPosition = Mathf.Lerp(sc.Left.position.x + GetComponent<Camera2D>().Width / 2f + 0.01f,
                         sc.Right.position.x - GetComponent<Camera2D>().Width / 2f - 0.01f, 0.5f);
-                    newNavigatorPosition = change_x;
                     break;
                 }
             }

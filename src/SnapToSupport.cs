@@ -37,12 +37,8 @@ public class SnapToSupport : MonoBehaviour
 		}
 	}
 
-	InputManager input;
-
     void OnDraggHandler()
     {
-		var mouse = input.GetMousePosition;
-
 		var self = transform.position;
 
 		foreach(var support in supports){
@@ -89,8 +85,6 @@ public class SnapToSupport : MonoBehaviour
 				return;
 			}
 		}
-
-		var mouse = input.GetMousePosition;
 
 		var self = transform.position;
 
@@ -151,8 +145,6 @@ public class SnapToSupport : MonoBehaviour
 
 	private void Down()
 	{
-		var mouse = input.GetMousePosition;
-
 		var self = transform.position;
 
 		foreach(var support in supports)
@@ -174,8 +166,6 @@ public class SnapToSupport : MonoBehaviour
 
     void Start()
     {
-		input = FindObjectOfType<InputManager>();
-
 		Help.FillComponent (gameObject, ref pc);
 		Help.FillComponent (gameObject, ref rigid);
 		Help.FillComponent (gameObject, ref setup);

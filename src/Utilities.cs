@@ -65,45 +65,33 @@ namespace Zalmera
         {
             // A zero direction makes this a point test at the mouse position rather than a ray
             // cast.
-            var raycastHit2D = Physics2D.Raycast(MousePosition, Vector2.zero, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.Raycast(MousePosition, Vector2.zero, Mathf.Infinity, layer);
         }
 
         public static RaycastHit2D Ray2DCustom(LayerMask layer, Vector3 position)
         {
-            var raycastHit2D = Physics2D.Raycast(position, Vector2.zero, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.Raycast(position, Vector2.zero, Mathf.Infinity, layer);
         }
 
         public static RaycastHit2D Ray2DCustomDown(LayerMask layer, Vector3 position)
         {
             // Casts straight down from the position with unlimited distance.
-            var raycastHit2D = Physics2D.Raycast(position, -Vector2.up, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.Raycast(position, -Vector2.up, Mathf.Infinity, layer);
         }
 
         public static RaycastHit2D Ray2DCustomUp(LayerMask layer, Vector3 position)
         {
-            var raycastHit2D = Physics2D.Raycast(position, Vector2.up, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.Raycast(position, Vector2.up, Mathf.Infinity, layer);
         }
 
         public static RaycastHit2D[] Ray2DAll(LayerMask layer)
         {
-            var raycastHit2D = Physics2D.RaycastAll(MousePosition, Vector2.zero, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.RaycastAll(MousePosition, Vector2.zero, Mathf.Infinity, layer);
         }
 
         public static RaycastHit2D[] Ray2DAllCustom(LayerMask layer, Vector3 position)
         {
-            var raycastHit2D = Physics2D.RaycastAll(position, Vector2.zero, Mathf.Infinity, layer);
-
-            return raycastHit2D;
+            return Physics2D.RaycastAll(position, Vector2.zero, Mathf.Infinity, layer);
         }
 
         /// <summary>
