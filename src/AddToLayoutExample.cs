@@ -91,19 +91,19 @@ namespace Zalmera
 
             // Bubble sort by ascending game_id. Each swap moves an id and its icon together, so
             // they stay paired by index. icons must have at least as many entries as gameIDs.
-            for (int write = 0; write < _gameIDs.Length; write++)
+            for (int pass = 0; pass < _gameIDs.Length; pass++)
             {
-                for (int sort = 0; sort < _gameIDs.Length - 1; sort++)
+                for (int j = 0; j < _gameIDs.Length - 1; j++)
                 {
-                    if (_gameIDs[sort].game_id > _gameIDs[sort + 1].game_id)
+                    if (_gameIDs[j].game_id > _gameIDs[j + 1].game_id)
                     {
-                        _temp_gameID = _gameIDs[sort + 1];
-                        _gameIDs[sort + 1] = _gameIDs[sort];
-                        _gameIDs[sort] = _temp_gameID;
+                        _temp_gameID = _gameIDs[j + 1];
+                        _gameIDs[j + 1] = _gameIDs[j];
+                        _gameIDs[j] = _temp_gameID;
 
-                        _temp_sprite = _icons[sort + 1];
-                        _icons[sort + 1] = _icons[sort];
-                        _icons[sort] = _temp_sprite;
+                        _temp_sprite = _icons[j + 1];
+                        _icons[j + 1] = _icons[j];
+                        _icons[j] = _temp_sprite;
                     }
                 }
             }

@@ -45,7 +45,7 @@ namespace Zalmera
         /// The input handlers call the controller directly, so they never change stoped or fire
         /// onCompleted.
         /// </summary>
-        void OnDrop(Collision2D cool)
+        void OnDrop(Collision2D collision)
         {
             if (!gameObject.activeInHierarchy) return;
             if (stoped)

@@ -22,7 +22,7 @@ namespace Zalmera{
 
 			SoundManager.Instance.Play (SoundManager.SoundType.Effect, "ring church bell",1f);
 
-			float cou=Time.time+time;
+			float endTime=Time.time+time;
 			Vector3 start = bell.transform.position;
 			Vector3 stopr = bell.transform.position + Vector3.right*0.2f;
 			Vector3 stopl = bell.transform.position - Vector3.right*0.2f;
@@ -30,7 +30,7 @@ namespace Zalmera{
 			int count = 0;
 			// The swing direction flips every 10 frames, so the swing speed and width depend on
 			// frame rate.
-			while(cou>Time.time){
+			while(endTime>Time.time){
 
 				if(left){
 					bell.transform.position = Vector3.Lerp(bell.transform.position,stopl,0.2f);

@@ -6,30 +6,30 @@ namespace Zalmera
     public class Bill : MonoBehaviour
     {
         PickController pc;
-        Vector3 save;
-        bool ex, once;
+        Vector3 pressPosition;
+        bool wasOut, isOut;
 
         void Up()
         {
-            if (save == InputManager.Instance.GetMousePosition)
+            if (pressPosition == InputManager.Instance.GetMousePosition)
             {
-                if (ex)
+                if (wasOut)
                 {
-                    once = true;
+                    isOut = true;
                 }
             }
         }
 
         /// <summary>
-        /// ex remembers whether the slip was already out; a drag then leaves once false so Move can
-        /// slide it again.
+        /// wasOut remembers whether the slip was already out; a drag then leaves isOut false so
+        /// Move can slide it again.
         /// </summary>
         void Down()
         {
 
-            ex = once;
-            once = false;
-            save = InputManager.Instance.GetMousePosition;
+            wasOut = isOut;
+            isOut = false;
+            pressPosition = InputManager.Instance.GetMousePosition;
         }
 
         void Start()
@@ -39,12 +39,12 @@ namespace Zalmera
             pc.OnMouseUp += Up;
         }
 
-        IEnumerator door()
+        IEnumerator SlideOut()
         {
 
             // Set first so Move cannot restart the slide while it runs; 20 steps of 0.05 bring i
             // to 1.
-            once = true;
+            isOut = true;
             Movement move = new Movement(Vector3.up * 0.4f, gameObject);
             float i = 0;
             while (i < 1f)
@@ -60,9 +60,9 @@ namespace Zalmera
         public void Move()
         {
             Container c = GetComponentInParent<Container>();
-            if (!once && c != null)
+            if (!isOut && c != null)
             {
-                StartCoroutine(door());
+                StartCoroutine(SlideOut());
             }
         }
     }

@@ -52,7 +52,7 @@ namespace Zalmera
 		}
 
         float OverTimer = 0;
-        float CharacterOverDiference;
+        float lastOverTime;
         public void Over()
         {
             if (InputManager.Instance.TopMost == this.pc)
@@ -60,10 +60,10 @@ namespace Zalmera
 
             // A gap over 0.5s between calls restarts the count, so hover must be continuous. At 60
             // fps, about 48 calls reach 0.8s.
-            if (Time.time - CharacterOverDiference > 0.5f)
+            if (Time.time - lastOverTime > 0.5f)
                 this.OverTimer = 0;
 
-            CharacterOverDiference = Time.time;
+            lastOverTime = Time.time;
 
             this.OverTimer += Time.deltaTime;
            

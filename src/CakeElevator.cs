@@ -93,21 +93,21 @@ namespace Zalmera
 
                     // Each slice's prefab is shown again, made pickable and returned to its
                     // initial parent.
-                    CakeSlice[] cakess = PC.GetComponentsInChildren<CakeSlice>();
-                    foreach (var j in cakess)
+                    CakeSlice[] slices = PC.GetComponentsInChildren<CakeSlice>();
+                    foreach (var slice in slices)
                     {
-                        GameObject tmp = j.prefab;
-                        tmp.SetActive(true);
-                        tmp.GetComponent<PickController>().BoxColliderObj.enabled = true;
-                        tmp.transform.parent = j.initialParent;
+                        GameObject prefab = slice.prefab;
+                        prefab.SetActive(true);
+                        prefab.GetComponent<PickController>().BoxColliderObj.enabled = true;
+                        prefab.transform.parent = slice.initialParent;
                     }
 
 
                     trans.Add(PC.transform);
 
                     // Colliders go off so the travelling cake cannot be picked.
-                    BoxCollider2D[] boxx = PC.GetComponentsInChildren<BoxCollider2D>();
-                    foreach (var box in boxx)
+                    BoxCollider2D[] boxes = PC.GetComponentsInChildren<BoxCollider2D>();
+                    foreach (var box in boxes)
                     {
                         box.enabled = false;
                     }

@@ -149,10 +149,10 @@ namespace Zalmera
         {
             if (Clothes[Current].HatPlace != null)
             {
-                PickController box = Clothes[Current].HatPlace.GetComponent<PickController>();
+                PickController pick = Clothes[Current].HatPlace.GetComponent<PickController>();
                 hatCon.Receive(Clothes[Current].HatPlace.GetComponent<PickController>());
                 
-                box.SetSortingOrderTo(1, "Default");
+                pick.SetSortingOrderTo(1, "Default");
             }
             if (Clothes[Current].big != null)
             {
@@ -160,10 +160,10 @@ namespace Zalmera
                 Clothes[Current].big.transform.localPosition = Vector3.zero;
                 ClothSetup setup = Clothes[Current].big.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box = Clothes[Current].big.GetComponent<PickController>();
+                PickController pick = Clothes[Current].big.GetComponent<PickController>();
                 bigCon.Receive(Clothes[Current].big.GetComponent<PickController>());
                 
-                box.SetSortingOrderTo(1, "Default");
+                pick.SetSortingOrderTo(1, "Default");
 
                 // A locked item gets its collider turned off and the unlock button shown at scale
                 // 1; an unlocked item, like an empty slot, hides the button with scale 0.
@@ -188,9 +188,9 @@ namespace Zalmera
 
                 ClothSetup setup = Clothes[Current].medium.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box = Clothes[Current].medium.GetComponent<PickController>();
+                PickController pick = Clothes[Current].medium.GetComponent<PickController>();
                 mediumCon.Receive(Clothes[Current].medium.GetComponent<PickController>());
-                box.SetSortingOrderTo(1, "Default");
+                pick.SetSortingOrderTo(1, "Default");
                 
 
                 
@@ -216,10 +216,10 @@ namespace Zalmera
                 Clothes[Current].small.transform.localPosition = Vector3.zero;
                 ClothSetup setup = Clothes[Current].small.GetComponent<ClothSetup>();
                 setup.HangedSetup(1);
-                PickController box = Clothes[Current].small.GetComponent<PickController>();
-                smallCon.Receive(box);
+                PickController pick = Clothes[Current].small.GetComponent<PickController>();
+                smallCon.Receive(pick);
                 
-                box.SetSortingOrderTo(1, "Default");
+                pick.SetSortingOrderTo(1, "Default");
                 if (Clothes[Current].small_itm.IsLocked)
                 {
                    

@@ -12,7 +12,7 @@ namespace Zalmera
     {
         PickController pc;
         float last;
-        float Add;
+        float hoverTime;
         Vector3 pos;
         public GameObject prefab;
         void DragOver(Container con)
@@ -21,10 +21,10 @@ namespace Zalmera
             {
                 return;
             }
-            // Add accumulates hover time. At 60 fps a blob appears about every 15 to 16 frames.
-            Add += Time.time - last;
+            // Time over the spot adds up. At 60 fps a blob appears about every 15 to 16 frames.
+            hoverTime += Time.time - last;
             last = Time.time;
-            if (Add > 0.25f)
+            if (hoverTime > 0.25f)
             {
                 var o = Instantiate(prefab, transform.position, Quaternion.identity);
                 con.Receive(o.GetComponent<PickController>());
@@ -36,7 +36,7 @@ namespace Zalmera
                     value *= -1f;
                 }
                 o.transform.Translate(0, 0, value);
-                Add = 0;
+                hoverTime = 0;
 
 
             }
@@ -46,7 +46,7 @@ namespace Zalmera
             // Leaving a spot resets the timer, so each new spot needs a full 0.25 s before a blob
             // appears.
             last = Time.time;
-            Add = 0;
+            hoverTime = 0;
         }
         void Down()
         {

@@ -12,7 +12,7 @@ namespace Zalmera
     {
         PickController pc;
         public SpriteRenderer ren;
-        List<float> zets = new List<float>();
+        List<float> savedZ = new List<float>();
         /// <summary>
         /// Shared by all decorations and filled by CakeSlice.EnableDecorations.
         /// </summary>
@@ -21,9 +21,9 @@ namespace Zalmera
         {
             foreach (var ren in renderers)
             {
-                // zets is filled in list order and read back in the same order by Up, so the list
+                // savedZ is filled in list order and read back in the same order by Up, so the list
                 // must not change between press and release.
-                zets.Add(ren.transform.position.z);
+                savedZ.Add(ren.transform.position.z);
                 ren.transform.position = new Vector3(ren.transform.position.x, ren.transform.position.y, ren.transform.parent.position.z - 0.02f + ren.transform.position.z);
                 ren.sprite = this.ren.sprite;
                 ren.color = new Color(1, 1, 1, 0.5f);
@@ -33,8 +33,8 @@ namespace Zalmera
         {
             foreach (var ren in renderers)
             {
-                ren.transform.position = new Vector3(ren.transform.position.x, ren.transform.position.y, zets[0]);
-                zets.RemoveAt(0);
+                ren.transform.position = new Vector3(ren.transform.position.x, ren.transform.position.y, savedZ[0]);
+                savedZ.RemoveAt(0);
                 // An alpha of 0 hides the preview.
                 ren.color = new Color(0, 0, 0, 0);
             }

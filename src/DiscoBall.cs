@@ -15,7 +15,7 @@ namespace Zalmera{
 		public GameObject ob;
 		private SpriteRenderer[] rend; 
 		public ParticleSystem fog;
-		private float bpm;
+		private float sinceSwitch;
 		private void Start(){
 			rend = ob.GetComponentsInChildren<SpriteRenderer>();
 		}
@@ -53,26 +53,25 @@ namespace Zalmera{
 			if(current == Songs.None)
 				return;
 
-			// bpm holds the seconds since the last switch, not beats per minute. With Dance at
-			// 0.15 s, that is about 400 toggles a minute.
-			bpm+=Time.deltaTime;
+			// With Dance switching every 0.15 s, that is about 400 toggles a minute.
+			sinceSwitch+=Time.deltaTime;
 
 			switch(current){
 				case Songs.Dance:
-					if(bpm>0.15){
-						bpm = 0f;
+					if(sinceSwitch>0.15){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;
 				case Songs.Pop:
-					if(bpm>0.3){
-						bpm = 0f;
+					if(sinceSwitch>0.3){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;
 				case Songs.Rap:
-					if(bpm>0.2){
-						bpm = 0f;
+					if(sinceSwitch>0.2){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;

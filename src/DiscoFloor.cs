@@ -6,8 +6,8 @@ namespace Zalmera{
 		public GameObject ob;
 
 		/// <summary>
-		/// Mirrors DiscoBall.ChageSong but has no fog. bpm is not reset here, so leftover time
-		/// carries into the next song.
+		/// Mirrors DiscoBall.ChageSong but has no fog. sinceSwitch is not reset here, so leftover
+		/// time carries into the next song.
 		/// </summary>
 		public void ChageSong(DiscoBall.Songs song){
 			current = song;
@@ -16,7 +16,7 @@ namespace Zalmera{
 				ob.SetActive(false);
 			}
 		}
-		private float bpm;
+		private float sinceSwitch;
 		private void Switch(){
 
 			if(ob.activeInHierarchy)
@@ -30,26 +30,26 @@ namespace Zalmera{
 			if(current == DiscoBall.Songs.None)
 				return;
 
-			bpm+=Time.deltaTime;
+			sinceSwitch+=Time.deltaTime;
 
 			// These intervals are slightly longer than DiscoBall's (0.16/0.35/0.25 vs
 			// 0.15/0.3/0.2), so the floor drifts out of step with the ball.
 			switch(current){
 				case DiscoBall.Songs.Dance:
-					if(bpm>0.16){
-						bpm = 0f;
+					if(sinceSwitch>0.16){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;
 				case DiscoBall.Songs.Pop:
-					if(bpm>0.35){
-						bpm = 0f;
+					if(sinceSwitch>0.35){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;
 				case DiscoBall.Songs.Rap:
-					if(bpm>0.25){
-						bpm = 0f;
+					if(sinceSwitch>0.25){
+						sinceSwitch = 0f;
 						Switch();
 					}
 					break;

@@ -29,7 +29,7 @@ namespace Zalmera {
 		int CurrentHeart;
 		int heartsCollected;
 		int starsCollected;
-		int __IAPCollected;
+		int iapCollected;
 		int currentDay;
 		int lastDay;
 		int lastRecv;
@@ -67,10 +67,10 @@ namespace Zalmera {
 
 		public int IAPCollected { 
 			get {
-				return __IAPCollected;
+				return iapCollected;
 			}
 			set {
-				__IAPCollected = value;
+				iapCollected = value;
 			}
 		}
 

@@ -23,14 +23,14 @@ namespace Zalmera
             pc.RigidbodyObj.isKinematic = true;
             gift.SetActive(true);
             gift.transform.position = transform.position;
-            var giftitem = gift.GetComponent<WrappedGift>();
-            giftitem.original = gameObject;
+            var wrapped = gift.GetComponent<WrappedGift>();
+            wrapped.original = gameObject;
             gift.GetComponent<Rigidbody2D>().isKinematic = true;
             // Auto-wrapped gifts skip the sound and freeze their layer. AutoWrap is then cleared,
             // so later swaps play the sound.
             if (!AutoWrap)
             {
-                SoundManager.Instance.Play(SoundManager.SoundType.Effect, giftitem.clip.name);
+                SoundManager.Instance.Play(SoundManager.SoundType.Effect, wrapped.clip.name);
             }
             else
             {
@@ -40,7 +40,7 @@ namespace Zalmera
             }
             AutoWrap = false;
 
-            return giftitem.GetComponent<PickController>();
+            return wrapped.GetComponent<PickController>();
 
         }
         void Awake()

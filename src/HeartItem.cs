@@ -23,9 +23,9 @@ namespace Zalmera
         public void ShowHeart()
         {
             gameObject.SetActive(true);
-            PickController ispick = gameObject.GetComponent<PickController>();
-            ispick.onFreezeLayer = true;
-            ispick.SetSpritesSortingOrders();
+            PickController pick = gameObject.GetComponent<PickController>();
+            pick.onFreezeLayer = true;
+            pick.SetSpritesSortingOrders();
             StartCoroutine(Show());
         }
 

@@ -348,7 +348,7 @@ namespace Zalmera
 
             if (lay != null)
                 if (!lay.ItemExists(obj))
-                    waitEndOfFrame(obj, lay, wasDropped, Offset, background);
+                    RenderThumbnail(obj, lay, wasDropped, Offset, background);
         }
 
         /// <summary>
@@ -389,7 +389,7 @@ namespace Zalmera
         /// Renders obj to a new 256x512 RenderTexture and puts it in Layout as a thumbnail. All
         /// transform changes are undone before obj is deactivated.
         /// </summary>
-        void waitEndOfFrame(GameObject obj, MenuLayout Layout, bool wasDropped, float Offset, Transform background)
+        void RenderThumbnail(GameObject obj, MenuLayout Layout, bool wasDropped, float Offset, Transform background)
         {
             Transform oldParent = obj.transform.parent;
             // Taken out of its parent for the render. oldParent is restored afterwards.

@@ -188,11 +188,11 @@ namespace Zalmera
             {
                 // With a 1280 scroll: halfWidth = 640 - 95 - 10 = 535, so the items target -545,
                 // -345 and -145.
-                float newWidth = ((ItemWidth) * i) + (SpaceBetwen * (i - 1));
-                newWidth -= halfWidth;
+                float targetX = ((ItemWidth) * i) + (SpaceBetwen * (i - 1));
+                targetX -= halfWidth;
 
                 layoutItems[i].UpdatePosition = true;
-                layoutItems[i].TargetPosition = newWidth;
+                layoutItems[i].TargetPosition = targetX;
             }
             //END ARRANGE            
         }
@@ -304,24 +304,24 @@ namespace Zalmera
 
             // itm goes before the nearest item when it is to its left, else right after it; past
             // the last one it is appended.
-            List<MenuLayoutItem> copies = new List<MenuLayoutItem>();
+            List<MenuLayoutItem> following = new List<MenuLayoutItem>();
             for (int i = itm.rect.anchoredPosition.x < layoutItems[index].rect.anchoredPosition.x ? index : index + 1; i < layoutItems.Count; i++)
             {
-                copies.Add(layoutItems[i]);
+                following.Add(layoutItems[i]);
             }
 
-            if (copies.Count > 0)
+            if (following.Count > 0)
             {
-                for (int i = 0; i < copies.Count; i++)
+                for (int i = 0; i < following.Count; i++)
                 {
-                    layoutItems.Remove(copies[i]);
+                    layoutItems.Remove(following[i]);
                 }
 
                 layoutItems.Add(itm);
 
-                for (int i = 0; i < copies.Count; i++)
+                for (int i = 0; i < following.Count; i++)
                 {
-                    layoutItems.Add(copies[i]);
+                    layoutItems.Add(following[i]);
                 }
             }
             else

@@ -116,9 +116,9 @@ namespace Zalmera
             {
                 // When the paid balance is short, the row's parent RawImage texture and
                 // SecondaryPrice go to CharacterUnlocker instead.
-                UnityEngine.UI.RawImage i = this.gameObject.GetComponentInParent<RawImage>();
+                UnityEngine.UI.RawImage image = this.gameObject.GetComponentInParent<RawImage>();
 
-                CharacterUnlocker.Instance.TryToUnlock(worldObject, i.texture, lockObject.SecondaryPrice);
+                CharacterUnlocker.Instance.TryToUnlock(worldObject, image.texture, lockObject.SecondaryPrice);
             }
         }
         IEnumerator scale(float scale)

@@ -36,7 +36,7 @@ namespace Zalmera
         private float time;
         public bool SpawnOnTime;
         private float WaitMax = 60;
-        private Transform highest;
+        private Transform pileItem;
 
         private void Start()
         {
@@ -76,23 +76,22 @@ namespace Zalmera
             // Refills the visible pile one item at a time, after WaitMax seconds.
             yield return new WaitForSeconds(WaitMax);
 
-            float high = 99999;
+            float lowestY = 99999;
             
-            // Among the hidden pile items the lowest one is re-shown; despite the field name, it
-            // picks the smallest y.
+            // Among the hidden pile items the lowest one is re-shown.
             for (int i = 0; i < transform.childCount; i++)
             {
                 if (!transform.GetChild(i).gameObject.activeInHierarchy)
                 {
-                    if (transform.GetChild(i).position.y < high)
+                    if (transform.GetChild(i).position.y < lowestY)
                     {
-                        highest = transform.GetChild(i);
-                        high = highest.position.y;
+                        pileItem = transform.GetChild(i);
+                        lowestY = pileItem.position.y;
                     }
                 }
             }
 
-            highest.gameObject.SetActive(true);
+            pileItem.gameObject.SetActive(true);
             GetComponent<BoxCollider2D>().enabled = true;
         }
 
@@ -115,20 +114,20 @@ namespace Zalmera
                 // taken.
                 if (countHeap != 0 && transform.childCount != 0)
                 {
-                    float low = -99999;
+                    float highestY = -99999;
 
                     for (int i = 0; i < transform.childCount; i++)
                     {
                         if (transform.GetChild(i).gameObject.activeInHierarchy)
                         {
-                            if (transform.GetChild(i).position.y > low)
+                            if (transform.GetChild(i).position.y > highestY)
                             {
-                                highest = transform.GetChild(i);
-                                low = highest.position.y;
+                                pileItem = transform.GetChild(i);
+                                highestY = pileItem.position.y;
                             }
                         }
                     }
-                    highest.gameObject.SetActive(false);
+                    pileItem.gameObject.SetActive(false);
 
                     countHeap = 0;
                     for (int i = 0; i < transform.childCount; i++)

@@ -415,11 +415,11 @@ namespace Zalmera
             // A tap counts as a snap-back only if the pointer moved less than 0.1 units, the
             // object was kinematic when picked, and neither the topmost pick nor the saved
             // container is cake-related.
-            bool isTopmostPicked = InputManager.Instance.TopMost.GetComponent<CakeSlice>() == null;
+            bool notCakeRelated = InputManager.Instance.TopMost.GetComponent<CakeSlice>() == null;
             if (savedContainer != null && savedContainer.tag == TagName.Cake)
-                isTopmostPicked = false;
+                notCakeRelated = false;
 
-            if (Vector2.Distance(saveStart, Utilities.MousePosition) < 0.1f && !IsCharacter && !disableMove && wasKinematic && isTopmostPicked)
+            if (Vector2.Distance(saveStart, Utilities.MousePosition) < 0.1f && !IsCharacter && !disableMove && wasKinematic && notCakeRelated)
             {
                 pleaseBack = true;
             }
@@ -666,12 +666,12 @@ namespace Zalmera
                     }
                     else
                     {
-                        Vector2 dnm = intMin.point;
-                        Vector2 dmm = intMax.point;
-                        dnm.y -= MenuCanvas.bonusHeight;
-                        dmm.y -= MenuCanvas.bonusHeight;
-                        int auto1 = (int)((1 - Camera.main.WorldToViewportPoint(dnm).y) * 1000);
-                        int auto2 = (int)((1 - Camera.main.WorldToViewportPoint(dmm).y) * 1000);
+                        Vector2 minPoint = intMin.point;
+                        Vector2 maxPoint = intMax.point;
+                        minPoint.y -= MenuCanvas.bonusHeight;
+                        maxPoint.y -= MenuCanvas.bonusHeight;
+                        int auto1 = (int)((1 - Camera.main.WorldToViewportPoint(minPoint).y) * 1000);
+                        int auto2 = (int)((1 - Camera.main.WorldToViewportPoint(maxPoint).y) * 1000);
                         // The smaller order wins, which is the surface whose hit point is higher
                         // on screen. On a tie the max-corner surface wins.
                         if (auto1 < auto2)
@@ -736,17 +736,17 @@ namespace Zalmera
         /// </summary>
         Vector3 MoveBetweenBounds(float moveX, float moveY)
         {
-            float costenformayhem = 0f;
+            float bottomBand = 0f;
             if (!IsCharacter)
             {
-                costenformayhem = MenuCanvas.bonusHeight;
+                bottomBand = MenuCanvas.bonusHeight;
             }
             return new Vector3(Mathf.Clamp(moveX
                 , Camera2D.Instance.TopLeft.x - spritesBound.y
                 , Camera2D.Instance.TopRight.x - spritesBound.x)
                 ,
                 Mathf.Clamp(moveY
-                , Camera2D.Instance.BottomLeft.y + costenformayhem - spritesBound.w
+                , Camera2D.Instance.BottomLeft.y + bottomBand - spritesBound.w
                 , Camera2D.Instance.TopLeft.y - spritesBound.z)
                 , 0f);
         }

@@ -37,11 +37,11 @@ namespace Zalmera
                 SpriteRenderer ren = pc.transform.GetChild(0).GetComponent<SpriteRenderer>();
                 if (ren != null)
                 {
-                    float deb = Height / ren.bounds.max.y;
-                    if (deb < 1)
+                    float factor = Height / ren.bounds.max.y;
+                    if (factor < 1)
                     {
-                        pc.transform.localScale = new Vector3(deb, deb, 1);
-                        pc.transform.localPosition = new Vector3(pc.transform.localPosition.x, pc.transform.localPosition.y * deb, pc.transform.localPosition.z);
+                        pc.transform.localScale = new Vector3(factor, factor, 1);
+                        pc.transform.localPosition = new Vector3(pc.transform.localPosition.x, pc.transform.localPosition.y * factor, pc.transform.localPosition.z);
                     }
                 }
             }

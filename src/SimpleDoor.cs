@@ -29,7 +29,7 @@ namespace Zalmera
 
         private bool is_open = false;
 
-        private CharController[] boxes;
+        private CharController[] characters;
 
         public void open_door()
         {
@@ -70,11 +70,11 @@ namespace Zalmera
             if (DisableBox != null)
             {
                 // Frees the items locked by Close or Wait_Disable, then drops the list.
-                foreach (CharController bx in boxes)
+                foreach (CharController character in characters)
                 {
-                    bx.RestoreStack();
+                    character.RestoreStack();
                 }
-                boxes = null;
+                characters = null;
             }
         }
 
@@ -92,19 +92,19 @@ namespace Zalmera
         {
             if (DisableBox != null)
             {
-                boxes = DisableBox.GetComponentsInChildren<CharController>();
+                characters = DisableBox.GetComponentsInChildren<CharController>();
 
-                foreach (CharController bx in boxes)
+                foreach (CharController character in characters)
                 {
-                    bx.enabled = false;
-                    bx.GetComponent<PickController>().SetSortingOrderTo(DisableBox.GetComponent<OverriderSortOrder>().sortOrder, "S_PICK");
-                    BoxCollider2D[] cols = bx.GetComponentsInChildren<BoxCollider2D>();
+                    character.enabled = false;
+                    character.GetComponent<PickController>().SetSortingOrderTo(DisableBox.GetComponent<OverriderSortOrder>().sortOrder, "S_PICK");
+                    BoxCollider2D[] cols = character.GetComponentsInChildren<BoxCollider2D>();
                     foreach (BoxCollider2D bxcol in cols)
                     {
                         if (bxcol.enabled == true)
                         {
                             bxcol.enabled = false;
-                            bx.disableStack.Add(bxcol);
+                            character.disableStack.Add(bxcol);
                         }
                     }
                 }
@@ -163,17 +163,17 @@ namespace Zalmera
 
         private void Wait_Disable()
         {
-            foreach (CharController bx in boxes)
+            foreach (CharController character in characters)
             {
-                bx.enabled = false;
-                bx.GetComponent<PickController>().SetSortingOrderTo(DisableBox.GetComponent<OverriderSortOrder>().sortOrder, "S_PICK");
-                BoxCollider2D[] cols = bx.GetComponentsInChildren<BoxCollider2D>();
+                character.enabled = false;
+                character.GetComponent<PickController>().SetSortingOrderTo(DisableBox.GetComponent<OverriderSortOrder>().sortOrder, "S_PICK");
+                BoxCollider2D[] cols = character.GetComponentsInChildren<BoxCollider2D>();
                 foreach (BoxCollider2D bxcol in cols)
                 {
                     if (bxcol.enabled == true)
                     {
                         bxcol.enabled = false;
-                        bx.disableStack.Add(bxcol);
+                        character.disableStack.Add(bxcol);
                     }
                 }
             }
@@ -183,7 +183,7 @@ namespace Zalmera
         {
             if (DisableBox != null)
             {
-                boxes = DisableBox.GetComponentsInChildren<CharController>();
+                characters = DisableBox.GetComponentsInChildren<CharController>();
                 // The item list is gathered now, but the items are locked one second later.
                 Invoke("Wait_Disable", 1f);
             }

@@ -122,16 +122,16 @@ public class SnapToSupport : MonoBehaviour
 				var d1 = Vector3.Distance (support.end.position, support.start.position);
 				var d2 = Vector3.Distance (support.start.position, closest_point);
 
-				var f = (int)Mathf.Lerp (support.start_order, support.end_order,d2 / d1);
+				var order = (int)Mathf.Lerp (support.start_order, support.end_order,d2 / d1);
 
 				var spr = gameObject.GetComponentsInChildren<SpriteRenderer> ();
 
 				foreach (var s in spr) {
 
-					s.sortingOrder = f;
+					s.sortingOrder = order;
 				} 
 
-				setup.HangedSetup (f);
+				setup.HangedSetup (order);
 
 				snapped = true;
 				return;

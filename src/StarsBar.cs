@@ -23,28 +23,28 @@ namespace Zalmera
         bool Once = false;
         public void SetLock(MenuLockItem item)
         {
-            List<Transform> d = new List<Transform>();
+            List<Transform> children = new List<Transform>();
             for(int i = 0;i<this.transform.childCount;i++)
             {
-                d.Add(this.transform.GetChild(i));
+                children.Add(this.transform.GetChild(i));
             }
 
             // Children are collected first because Destroy is deferred and the child list must not
             // be walked while it changes.
-            for(int i = 0;i<d.Count;i++)
+            for(int i = 0;i<children.Count;i++)
             {
-                Destroy(d[i].gameObject);
+                Destroy(children[i].gameObject);
             }
 
             stars = new List<GameObject>();
             itm = item;
             for (int i = 0;i<itm.Price;i++)
             {
-                GameObject c = Instantiate(StarObject);
+                GameObject star = Instantiate(StarObject);
 
-                c.transform.SetParent(this.transform);
-                c.transform.localScale = Vector3.one;
-                stars.Add(c);
+                star.transform.SetParent(this.transform);
+                star.transform.localScale = Vector3.one;
+                stars.Add(star);
             }
         }
         public void StarsChanged()
@@ -62,19 +62,19 @@ namespace Zalmera
                 return;
             }
 
-            int i = MenuLockItem.GetCurrency(itm.currency);
+            int filled = MenuLockItem.GetCurrency(itm.currency);
 
             for(int n = 0; n < stars.Count; n++)
             {
                 stars[n].transform.GetChild(0).gameObject.SetActive(false);
             }
 
-            if (i >= itm.Price)
+            if (filled >= itm.Price)
             {
                 Effect.SetActive(true);
                 // The fill is capped at the price so a larger balance never indexes past the star
                 // list.
-                i = itm.Price;
+                filled = itm.Price;
 
                 LockRenderer.sprite = Unlocked;
                 LockRenderer.rectTransform.localScale = Vector3.one * 1.4f;
@@ -87,7 +87,7 @@ namespace Zalmera
             }
 
             // Example: a price of 5 with a balance of 3 lights stars 0 to 2.
-            for(int n = 0; n < i; n++)
+            for(int n = 0; n < filled; n++)
             {
                 stars[n].transform.GetChild(0).gameObject.SetActive(true);
             }

@@ -77,21 +77,21 @@ namespace Zalmera
 		}
 
         /// <summary>
-        /// Any pause or resume marks that the app was left, which tells OpenFacebook its URL scheme
-        /// launch worked.
+        /// Any pause or resume marks that the app was left, which tells OpenByUrlScheme its launch
+        /// worked.
         /// </summary>
         private void OnApplicationPause(bool Pause)
         {
             mIsAppLeft = true;
             if (Pause)
-                StopCoroutine("OpenFacebook");
+                StopCoroutine("OpenByUrlScheme");
         }
 
         /// <summary>
         /// Opens the game by URL scheme, then waits 1 second. If the app was not left, the launch
         /// is treated as failed and the offline alert or the store route runs instead.
         /// </summary>
-        IEnumerator OpenFacebook()
+        IEnumerator OpenByUrlScheme()
         {
             Application.OpenURL(GameID.url_scheme + "://");
             yield return new WaitForSeconds(1f);

@@ -35,9 +35,9 @@ namespace Zalmera
             StartCoroutine(wait_frame());
             original.SetActive(true);
             original.transform.position = transform.position;
-            PickController nw = original.GetComponent<PickController>();
-            nw.RigidbodyObj.isKinematic = false;
-            nw.SetSpritesSortingOrders();
+            PickController originalPick = original.GetComponent<PickController>();
+            originalPick.RigidbodyObj.isKinematic = false;
+            originalPick.SetSpritesSortingOrders();
         }
 
         private void Dragg()
