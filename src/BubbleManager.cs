@@ -104,11 +104,11 @@ namespace Zalmera
 		/// Parents the prize to its slot and draws it on the "S_OVERUI" layer at order 999, so it
 		/// renders over the UI.
 		/// </summary>
-		void pushup(GameObject ne,Transform parent)
+		void pushup(GameObject prize,Transform parent)
 		{
-			ne.transform.parent = parent;
+			prize.transform.parent = parent;
 
-			SpriteRenderer[] r = ne.GetComponentsInChildren<SpriteRenderer>();
+			SpriteRenderer[] r = prize.GetComponentsInChildren<SpriteRenderer>();
 			foreach(SpriteRenderer r1 in r)
 			{
 				r1.sortingOrder = 999;

@@ -170,7 +170,7 @@ namespace Zalmera
             Destroy(ob.gameObject);
         }
 
-        IEnumerator StarToBar(Vector3 START)
+        IEnumerator StarToBar(Vector3 start)
         {
             GameObject ob = Instantiate(this.Star, DayImages[currentDay].transform.position, Quaternion.identity);
             ob.SetActive(true);
@@ -187,7 +187,7 @@ namespace Zalmera
             while (t < 1.0f)
             {
                 t += Time.deltaTime;
-                ob.transform.position = Vector3.Lerp(START, MenuCanvas.Instance.StarsImage.transform.position, t);
+                ob.transform.position = Vector3.Lerp(start, MenuCanvas.Instance.StarsImage.transform.position, t);
 
                 ob.transform.localScale = Vector3.Lerp(Vector3.one, Vector3.zero, t);
 
@@ -290,8 +290,8 @@ namespace Zalmera
         void UnlockCharacter()
         {
             // The bubble burst and the unlocked character share the fixed point (8, 3.5).
-            var BUBBLE = GameObject.Instantiate(bubbles.Particles);
-            BUBBLE.transform.position = new Vector3(8, 3.5f, 0);
+            var bubble = GameObject.Instantiate(bubbles.Particles);
+            bubble.transform.position = new Vector3(8, 3.5f, 0);
             chUnlock.transform.position = new Vector3(8, 3.5f, 0);
             chUnlock.visibilityObject.transform.position = new Vector3(8, 3.5f, 0);
             chUnlock.GetComponent<MenuLockItem>().SetLockState(false);

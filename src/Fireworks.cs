@@ -19,7 +19,7 @@ namespace Zalmera {
             }
         }
 
-        IEnumerator Launchc () {
+        IEnumerator WaitAfterLaunch () {
             yield return new WaitForSeconds (2.4f);
         }
 
@@ -33,7 +33,7 @@ namespace Zalmera {
                 item.Gooo ();
             }
             SoundManager.Instance.Play (SoundManager.SoundType.Effect, "fireworks");
-            StartCoroutine(Launchc());
+            StartCoroutine(WaitAfterLaunch());
             Invoke ("Reset", 8f);
         }
 

@@ -44,7 +44,6 @@ namespace Zalmera
         //Camera
         public Camera ScreenshotCamera;
         private Texture2D tex;
-        private EventSystem eventSystem;
         public bool MenuIsActive;
 
         [HideInInspector]
@@ -93,7 +92,6 @@ namespace Zalmera
 
             childLayout = gameObject.GetComponentsInChildren<MenuLayout>();
             menuButtons = gameObject.GetComponentsInChildren<MenuButton>();
-            eventSystem = EventSystem.current;
             eventsystem = FindObjectOfType<EventSystem>();
 
             if (small_prefab != null)
