@@ -310,23 +310,16 @@ namespace Zalmera
                 following.Add(layoutItems[i]);
             }
 
-            if (following.Count > 0)
+            for (int i = 0; i < following.Count; i++)
             {
-                for (int i = 0; i < following.Count; i++)
-                {
-                    layoutItems.Remove(following[i]);
-                }
-
-                layoutItems.Add(itm);
-
-                for (int i = 0; i < following.Count; i++)
-                {
-                    layoutItems.Add(following[i]);
-                }
+                layoutItems.Remove(following[i]);
             }
-            else
+
+            layoutItems.Add(itm);
+
+            for (int i = 0; i < following.Count; i++)
             {
-                layoutItems.Add(itm);
+                layoutItems.Add(following[i]);
             }
 
             float newWidth = CalculateWidth();
